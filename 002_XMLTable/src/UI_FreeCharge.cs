@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Clicking here behaves the same as UI_puCharge.OnClickFreeCharge, so keep the two in step.
+/// </summary>
+public class UI_FreeCharge : MonoBehaviour
+{
+    public void OnClickFreeCharge()
+    {
+        Day7OfferwallAds.Instance.ShowOfferwall2();
+        UIManager.isClickBtn = true;
+    }
+}
