@@ -22,7 +22,7 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
 
         if (info > 0) // 권한확인,허용.
         {
-            Day7OfferwallAds.Instance.ShowOfferwall1();
+            BecomeOfferwallAds.Instance.ShowOfferwall1();
         }
         else if (!AndroidInterface.checkPermission(PERMISSION.READ_PHONE_STATE)) //key:0,없을때.
         {
@@ -40,7 +40,7 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
         }
         else
         {
-            Day7OfferwallAds.Instance.ShowOfferwall1();
+            BecomeOfferwallAds.Instance.ShowOfferwall1();
         }
     }
 
@@ -50,7 +50,7 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
 
         if (info > 0)
         {
-            Day7OfferwallAds.Instance.ShowOfferwall3();
+            BecomeOfferwallAds.Instance.ShowOfferwall3();
         }
         else if (!AndroidInterface.checkPermission(PERMISSION.GET_ACCOUNTS, PERMISSION.WRITE_EXTERNAL_STORAGE)) //key:0,없을때.
         {
@@ -63,7 +63,7 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
         }
         else
         {
-            Day7OfferwallAds.Instance.ShowOfferwall3();
+            BecomeOfferwallAds.Instance.ShowOfferwall3();
         }
     }
 
@@ -73,7 +73,7 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
 
         if (info > 0)
         {
-            Day7OfferwallAds.Instance.ShowOfferwall4();
+            BecomeOfferwallAds.Instance.ShowOfferwall4();
         }
         else if (!AndroidInterface.checkPermission(PERMISSION.GET_ACCOUNTS, PERMISSION.READ_PHONE_STATE)) //key:0,없을때.
         {
@@ -86,7 +86,7 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
         }
         else
         {
-            Day7OfferwallAds.Instance.ShowOfferwall4();
+            BecomeOfferwallAds.Instance.ShowOfferwall4();
         }
     }
 
@@ -141,19 +141,19 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
     IEnumerator DelayOfferwall1()
     {
         yield return new WaitForSeconds(0.5f);
-        Day7OfferwallAds.Instance.ShowOfferwall1();
+        BecomeOfferwallAds.Instance.ShowOfferwall1();
     }
 
     IEnumerator DelayOfferwall3()
     {
         yield return new WaitForSeconds(0.5f);
-        Day7OfferwallAds.Instance.ShowOfferwall3();
+        BecomeOfferwallAds.Instance.ShowOfferwall3();
     }
 
     IEnumerator DelayOfferwall4()
     {
         yield return new WaitForSeconds(0.5f);
-        Day7OfferwallAds.Instance.ShowOfferwall4();
+        BecomeOfferwallAds.Instance.ShowOfferwall4();
     }
 
     IEnumerator DelayPostTwitter()

@@ -210,6 +210,14 @@ public class Enums : MonoBehaviour
     {
         getBP,pawBP,maxBP
     }
+    public enum SpecialItemType
+    {
+        cat, buff, bp = 3
+    }
+    public enum SpecialItemIdx
+    {
+        buffCat = 5, buffPearl
+    }
 
     public enum AdjustCodeTableType
     {

@@ -8,7 +8,7 @@ using Cat = GameData.Cat;
 using Potion = GameData.Potion;
 using Boy = GameData.Boy;
 using FenbeNia;
-using Enums;
+using static Enums;
 
 public partial class PData : PDataBase {
     //LocalData
@@ -356,7 +356,7 @@ public partial class PData : PDataBase {
         ES2.Save<string>(sp, DataKey.ES2ID_pData_sp);
         ES2.Save<string>(dressLv, DataKey.ES2ID_pData_dressLv);
         string dressName = ((StyleTypeKor)idx).ToString();
-        Day7OfferwallAds.Instance.SendRetention(string.Format("{0} 의상 Lv.{1}", dressName, dressLv[idx]));
+        BecomeOfferwallAds.Instance.SendRetention(string.Format("{0} 의상 Lv.{1}", dressName, dressLv[idx]));
     }
 
     public static void BuyAllDress(int idx) {
@@ -372,7 +372,7 @@ public partial class PData : PDataBase {
         ES2.Save<string>(dressLv, DataKey.ES2ID_pData_dressLv);
         
         string dressName = Localization.Get(((StyleTypeKor)idx).ToString(), true);
-        Day7OfferwallAds.Instance.SendRetention(string.Format("{0} 의상 Lv.{1} -> Lv.4 한 번에 레벨업", dressName, prev));
+        BecomeOfferwallAds.Instance.SendRetention(string.Format("{0} 의상 Lv.{1} -> Lv.4 한 번에 레벨업", dressName, prev));
     }
 
     public static void NewGame(int chrIdx) {
@@ -382,7 +382,7 @@ public partial class PData : PDataBase {
             PDataBase.UpdateStoryState((ChrList)chrIdx, 0, StoryState.opened);
         }
 
-        if (boy[chrIdx].dressState != DressState.none) {
+        if (boy[chrIdx].dressState != (int)ItemState.buyable) {
             PDataBase.UpdateStoryState((ChrList)chrIdx, 7, StoryState.opened);
         }
 
@@ -447,7 +447,7 @@ public partial class PData : PDataBase {
                 break;
         }
         //1. 리텐션부스터 구매
-        Day7OfferwallAds.Instance.SendRetention(t.name);
+        BecomeOfferwallAds.Instance.SendRetention(t.name);
         // One save after the switch covers every case, including cat items that leave the timers
         // unchanged.
         ES2.Save<string>(specialItemTimer, PDataBase.DataKey.ES2ID_pData_specialItemTimer);

@@ -1,18 +1,13 @@
-using SA.Common.Pattern;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
-using PrinoTo;
 using FenbeNia;
-using Enums;
-using DG.Tweening;
+using static Enums;
 
 using UnityEngine.SceneManagement;
 using Facebook.Unity;
-using Facebook.MiniJSON;
 
 /// <summary>
 /// Static store of saved player progress. Every property setter and mutator writes its value
@@ -673,16 +668,16 @@ public class PDataBase
             switch (storyIdx)
             {
                 case 3:
-                    Day7OfferwallAds.Instance.SendFirstTimeExperience(chrIdx.ToString() + " 노멀데이트1");
+                    BecomeOfferwallAds.Instance.SendFirstTimeExperience(chrIdx.ToString() + " 노멀데이트1");
                     break;
                 case 7:
-                    Day7OfferwallAds.Instance.SendFirstTimeExperience(chrIdx.ToString() + " 스페셜데이트");
+                    BecomeOfferwallAds.Instance.SendFirstTimeExperience(chrIdx.ToString() + " 스페셜데이트");
                     break;
                 case 11:
-                    Day7OfferwallAds.Instance.SendFirstTimeExperience(chrIdx.ToString() + " 노멀데이트2");
+                    BecomeOfferwallAds.Instance.SendFirstTimeExperience(chrIdx.ToString() + " 노멀데이트2");
                     break;
                 default:
-                    Day7OfferwallAds.Instance.SendFirstTimeExperience(chrIdx.ToString() + " ep." + ((storyIdx / 4) + 1) + "-" + ((storyIdx % 4) + 1));
+                    BecomeOfferwallAds.Instance.SendFirstTimeExperience(chrIdx.ToString() + " ep." + ((storyIdx / 4) + 1) + "-" + ((storyIdx % 4) + 1));
                     break;
             }
         }
@@ -721,7 +716,7 @@ public class PDataBase
 
         string chr = Localization.Get(chrIdx.ToString());
 
-        Day7OfferwallAds.Instance.SendFirstTimeExperience(chr + " 엔딩");
+        BecomeOfferwallAds.Instance.SendFirstTimeExperience(chr + " 엔딩");
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using XMLTable;
 using FenbeNia;
-using SA.Common.Pattern;
 
 public class PuCloudLoad : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Linq;
 using XMLTable;
 using FenbeNia;
-using SA.Common.Pattern;
 
 public partial class Scene_album : MonoBehaviour
 {
@@ -64,7 +63,7 @@ public partial class Scene_album : MonoBehaviour
                 GameObject reward = goReward[i];
                 reward.GetComponent<UIButton>().normalSprite = "btn_p12_2";
                 reward.GetComponent<BoxCollider>().enabled = true;
-                reward.GetComponentInChildren<UILabel>().color = Lumi.HexToColor("6a2038");
+                reward.GetComponentInChildren<UILabel>().color = Prisalin.HexToColor("6a2038");
             }
     }
 
@@ -205,7 +204,7 @@ public partial class Scene_album : MonoBehaviour
         else if (gui.name.Contains("reward"))
         {
             // The number after "reward" is the reward slot, 0 to 3.
-            int num = Lumi.StringRemove0UptoWord(gui.name, "reward");
+            int num = Prisalin.StringRemove0UptoWord(gui.name, "reward");
             PData.SetAlbumReward(num);
             UpdateRewardBtn(num);
 
@@ -220,7 +219,7 @@ public partial class Scene_album : MonoBehaviour
         /////////////
         else if (gui.name.Contains("boy"))
         {
-            int n = Lumi.StringRemove0UptoWord(gui.name, "boy");
+            int n = Prisalin.StringRemove0UptoWord(gui.name, "boy");
             if (boyIdx == n) return;
 
 
@@ -246,7 +245,7 @@ public partial class Scene_album : MonoBehaviour
         /////////////
         else if (gui.name.Contains("dateN"))
         {
-            int num = Lumi.StringRemove0UptoWord(gui.name, "dateN");
+            int num = Prisalin.StringRemove0UptoWord(gui.name, "dateN");
             GameObject popup = UIManager.OpenPu("Panel_illustMini");
             popup.transform.GetChild(0).GetChild(0).gameObject.SetActive(true);
             popup.transform.GetChild(0).GetChild(1).GetComponent<UI2DSprite>().sprite2D =

@@ -73,7 +73,7 @@ public class Scene_download : MonoBehaviour
 
             // Steps idx through 0..4 with wraparound, so spRes needs at least five entries or the
             // lookup runs past the end.
-            idx = Lumi.GetCircularIdx(idx, false, 0, 4);
+            idx = Prisalin.GetCircularIdx(idx, false, 0, 4);
             sp2d.sprite2D = spRes[idx];
         }
 
@@ -208,7 +208,7 @@ public class Scene_download : MonoBehaviour
     {
         for (int i = 0; i < trCatpawParent.childCount; i++)
         {
-            Lumi.TweenResetStart(trCatpawParent.GetChild(i).gameObject);
+            Prisalin.TweenResetStart(trCatpawParent.GetChild(i).gameObject);
             yield return new WaitForSeconds(0.05f);
         }
     }

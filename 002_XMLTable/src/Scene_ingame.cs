@@ -1,9 +1,8 @@
-using BCSceneManager;
+using static BCSceneManager;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SA.Common.Pattern;
 using FenbeNia;
 using XMLTable;
 
@@ -1004,15 +1003,15 @@ public class Scene_ingame : MonoBehaviour {
 	public void BuyPkg(int idx){
 		SpecialItemTable tbl;
 		switch (idx) {
-		case (int)Enums.PkgIdx.shop_precious:
-		case (int)Enums.PkgIdx.shop_sex:
-		case (int)Enums.PkgIdx.shop_fantasy:
-		case (int)Enums.PkgIdx.shop_bunny:
-		case (int)Enums.PkgIdx.shop_snehwite:
+		case (int)Enums.ANDROID_SKU.rental_glo_gem_5500:
+		case (int)Enums.ANDROID_SKU.rental_glo_gem_11000:
+		case (int)Enums.ANDROID_SKU.rental_glo_gem_33000:
+		case (int)Enums.ANDROID_SKU.rental_glo_gem_77000:
+		case (int)Enums.ANDROID_SKU.rental_glo_gem_165000:
 			tbl = XMLTableManager.specialItemTable[idx+8];
 			SetToast(tbl.puMent);
 			break;
-		case (int)Enums.PkgIdx.free_cat:
+		case (int)Enums.ANDROID_SKU.hero_glo_catfoot3:
 			UpdateSpecialTab0();
 			UpdateLblGetBP();
 			// The cat loop is restarted so a newly owned special paw is drawn from the next cycle.
@@ -1022,7 +1021,7 @@ public class Scene_ingame : MonoBehaviour {
 			tbl = XMLTableManager.specialItemTable[0];
 			SetToast(tbl.puMent);
 			break;
-		case (int)Enums.PkgIdx.shop_wings2:
+		case (int)Enums.ANDROID_SKU.rental_glo_package_witch:
 			PData.CurDress = 16;
 			player.UpdateDress ();
 			pkg [0].CheckPkg ();
@@ -1030,13 +1029,13 @@ public class Scene_ingame : MonoBehaviour {
 			DeactPkgAllBtn();
 			CloseSpecial();
 			break;
-		case (int)Enums.PkgIdx.banner_tondal:
+		case (int)Enums.ANDROID_SKU.rental_glo_package_bigcat:
 			pkg [1].CheckPkg ();
 			break;
-		case (int)Enums.PkgIdx.banner_tinkerbell:
+		case (int)Enums.ANDROID_SKU.rental_glo_package_minicat:
 			pkg [2].CheckPkg ();
 			break;
-		case (int)Enums.PkgIdx.banner_bb2:
+		case (int)Enums.ANDROID_SKU.rental_glo_package_confession:
 			pkg [3].CheckPkg ();
 			break;
 		}
@@ -1212,9 +1211,9 @@ public class Scene_ingame : MonoBehaviour {
 			if(WealthInfo.CheckWealth(new WealthInfo(WealthInfo.Type.cash, tbl.Price), false) == Enums.ErrorCode.S_OK){
 				GameObject go = UIManager.OpenPu("Panel_puBuyItem");
 				if(tbl.type == 0)
-					go.GetComponent<UI_PuBuyItem>().SetInfo("item_p_"+tbl.idx, tbl.name);
+					go.GetComponent<UI_PuBuyItem>().SetInfo("item_p_"+tbl.idx, tbl.name, false);
 				else if(tbl.type ==1)
-					go.GetComponent<UI_PuBuyItem>().SetInfo("item_s_"+(tbl.idx-3), tbl.name);
+					go.GetComponent<UI_PuBuyItem>().SetInfo("item_s_"+(tbl.idx-3), tbl.name, false);
 				else if(tbl.type ==3)
 					go.GetComponent<UI_PuBuyItem>().SetInfo("image_bp_"+(tbl.idx-12), tbl.name, tbl.idx==13 ? false : true);
 			}else{

@@ -6,11 +6,7 @@ using System.Linq;
 using UnityEngine;
 using FenbeNia;
 using XMLTable;
-using Enums;
-using Spine.Unity;
-using DG.Tweening;
-using Spine;
-using AnimationState = Spine.AnimationState;
+using static Enums;
 
 public class Scene_lobby : MonoBehaviour
 {
@@ -102,7 +98,7 @@ public class Scene_lobby : MonoBehaviour
 
 	public void DeactPkgWing()
 	{
-		if (PData.WingState != EventWingState.NONE)
+		if (PData.WingState != ItemState.buyable)
 		{
 			goWing.SetActive(false);
 			goWing.transform.parent.GetComponent<UITable>().Reposition();
@@ -111,7 +107,7 @@ public class Scene_lobby : MonoBehaviour
 
 	public void InitTab0()
 	{
-		for (int i = 0; i < (int)StyleType.MAX; i++)
+		for (int i = 0; i < Enum.GetValues(typeof(StyleType)).Length; i++)
 		{
 			// Each label's GameObject name holds the dress level the tab shows (1 to 4), not a
 			// display string. A style with level L owned shows L+1 as the next to buy, capped at 4
@@ -123,7 +119,7 @@ public class Scene_lobby : MonoBehaviour
 
 	void UpdateAllTab0Item()
 	{
-		for (int i = 0; i < (int)StyleType.MAX; i++)
+		for (int i = 0; i < Enum.GetValues(typeof(StyleType)).Length; i++)
 		{
 			UpdateTab0Item(i);
 		}
@@ -179,7 +175,7 @@ public class Scene_lobby : MonoBehaviour
 
 	public void InitTab1()
 	{
-		for (int i = 0; i < (int)ChrList.MAX; i++)
+		for (int i = 0; i < Enum.GetValues(typeof(ChrList)).Length; i++)
 		{
 			UpdateTab1Item(i);
 		}
@@ -323,7 +319,7 @@ public class Scene_lobby : MonoBehaviour
 			boySNS.SetBoy(lastBtnIdx, false);
             
             // A boy dress already shared shows a thank-you text instead of another share offer.
-            if (PDataBase.isSNSShare[(int)SNSShareList.bDress_seolyun + lastBtnIdx, 0, 0])
+            if (PDataBase.isSNSShare[(int)SNSShareList.bDress_0 + lastBtnIdx, 0, 0])
 			{
 				goShareTW.SetActive(false);
                 GameObject.Find("snsShareMent").GetComponent<UILabel>().text = Localization.Get("text18");
@@ -331,7 +327,7 @@ public class Scene_lobby : MonoBehaviour
 			else
 			{
 				goShareTW.SetActive(true);
-                UIManager.snsShareInfo.idx = SNSShareList.bDress_seolyun + lastBtnIdx;
+                UIManager.snsShareInfo.idx = SNSShareList.bDress_0 + lastBtnIdx;
                 string name = Localization.Get(((ChrList)lastBtnIdx).ToString());
                 UIManager.snsShareInfo.ment = string.Format(StringTable.GetMent(StringTableType.snsBDress), name, PData.boy[lastBtnIdx].tbl.dressName);
 			}
@@ -345,7 +341,7 @@ public class Scene_lobby : MonoBehaviour
 	{
 		if (idx == -1)
 		{
-			for (int i = 0; i < (int)StyleType.MAX; i++)
+			for (int i = 0; i < Enum.GetValues(typeof(StyleType)).Length; i++)
 			{
 				UpdateSlider(i);
 			}
@@ -496,7 +492,7 @@ public class Scene_lobby : MonoBehaviour
 				OpenSnsShare(true);
 				// Share slots run pDress_kanna1 onward, four per style, in the same order as
 				// CurDress.
-				UIManager.snsShareInfo.idx = SNSShareList.pDress_kanna1 + (lastBtnIdx * 4 + dressTable.lv - 1);
+				UIManager.snsShareInfo.idx = SNSShareList.pDress_0_0 + (lastBtnIdx * 4 + dressTable.lv - 1);
 				string name = Localization.Get(((StyleTypeKor)dressTable.style).ToString());
 				UIManager.snsShareInfo.ment = string.Format(StringTable.GetMent(StringTableType.snsPDress), name, dressTable.lv, dressTable.SP);
 
@@ -544,7 +540,7 @@ public class Scene_lobby : MonoBehaviour
 				UIManager.ClosePu();
 
 				OpenSnsShare(true);
-				UIManager.snsShareInfo.idx = SNSShareList.pDress_kanna1 + (lastBtnIdx * 4 + dressTableMax.lv - 1);
+				UIManager.snsShareInfo.idx = SNSShareList.pDress_0_0 + (lastBtnIdx * 4 + dressTableMax.lv - 1);
 				string name = Localization.Get(((StyleTypeKor)lastBtnIdx).ToString());
 				UIManager.snsShareInfo.ment = string.Format(StringTable.GetMent(StringTableType.snsPDress), name, dressTableMax.lv, price);
 
@@ -599,7 +595,7 @@ public class Scene_lobby : MonoBehaviour
 			// Cycles the shown level from 1 up to the next unowned level, or only through owned
 			// levels once all 4 are bought.
 			tab0_lblName[lastBtnIdx].name =
-				Lumi.GetCircularIdx(int.Parse(tab0_lblName[lastBtnIdx].name), true, 1, PData.DressLv[lastBtnIdx] + (PData.DressLv[lastBtnIdx] > 3 ? 0 : 1)).ToString();
+				Prisalin.GetCircularIdx(int.Parse(tab0_lblName[lastBtnIdx].name), true, 1, PData.DressLv[lastBtnIdx] + (PData.DressLv[lastBtnIdx] > 3 ? 0 : 1)).ToString();
 			UpdateTab0Item(lastBtnIdx);
 		}
 		else if (gui.name == "puGift")
@@ -614,7 +610,7 @@ public class Scene_lobby : MonoBehaviour
 				InitTab1();
 				OpenSnsShare(false);
 
-                PDataBase.ShareSNS((SNSShareList)(SNSShareList.bDress_seolyun + lastBtnIdx), SNSType.twitter, SNSShareState.show);
+                PDataBase.ShareSNS((SNSShareList)(SNSShareList.bDress_0 + lastBtnIdx), SNSType.twitter, SNSShareState.show);
 			}
 			else
 			{
@@ -626,7 +622,7 @@ public class Scene_lobby : MonoBehaviour
 			trLagPos.localPosition = Vector2.zero;
 
 			GameObject go = UIManager.OpenPu("Panel_puFavor", "popup_glass");
-			for (int i = 0; i < (int)StyleType.MAX; i++)
+			for (int i = 0; i < Enum.GetValues(typeof(StyleType)).Length; i++)
 			{
 				// Affection is scaled against the last ending threshold, so reaching
 				// endingPoint[2] fills the slider.
@@ -721,9 +717,9 @@ public class Scene_lobby : MonoBehaviour
 		else if (gui.name.Contains("tab"))
 		{
 			// The number after "tab" picks the tip string, offset from dressTab.
-			int idx = Lumi.StringRemove0UptoWord(gui.name, "tab");
+			int idx = Prisalin.StringRemove0UptoWord(gui.name, "tab");
 			SetString setString = GameObject.Find("lblTip").GetComponent<SetString>();
-			setString.type = StringTableType.dressTab + idx;
+			setString.type = StringTableType.lobby0 + idx;
 			setString.UpdateString();
 		}
 
@@ -731,7 +727,7 @@ public class Scene_lobby : MonoBehaviour
 		{
 			// "sDress0" wears the special dress, "sDress1" takes it off, matching the names set in
 			// UpdateSDress.
-			int idx = Lumi.StringRemove0UptoWord(gui.name, "sDress");
+			int idx = Prisalin.StringRemove0UptoWord(gui.name, "sDress");
 			UpdateSDress(idx == 0 ? true : false);
 			UIManager.PlayDressSoundParticle(particleDress);
 		}

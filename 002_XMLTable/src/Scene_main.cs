@@ -1,8 +1,6 @@
 using UnityEngine;
-using SA.Common.Pattern;
 using System;
 using FenbeNia;
-using BCFramework;
 
 
 /// <summary>
@@ -68,7 +66,7 @@ public class Scene_main : MonoBehaviour {
 
         UIManager.AudioPlayMusic(Constants.mainBGM);
 
-        if (Lumi.IsDebugBuild())
+        if (Prisalin.IsDebugBuild())
         {
             XMLDownloader.LoadFromWWW<XMLTable.ShopUpgradeTable>(XMLTableManager.shopUpgradeTable, "ShopUpgradeTable");
             XMLDownloader.LoadFromWWW<XMLTable.SpecialItemTable>(XMLTableManager.specialItemTable, "SpecialItemTable");
@@ -212,7 +210,7 @@ public class Scene_main : MonoBehaviour {
         FenbeNia.PrinoToSingletonGameObject<UIFramework>.Instance.SetActiveBanner(true);
 
         if (Day7ADLib.Instance.isInitSuccess)
-            Day7OfferwallAds.Instance.ShowPopup("facerentalshopglobal");
+            BecomeOfferwallAds.Instance.ShowPopup("facerentalshopglobal");
 
         UIManager.InactiveCouponBtn();
     }

@@ -285,7 +285,7 @@ public class Scene_story : DialogManager {
 					SetInappPu();
 					break;
 				case Enums.StoryAniType.shake :
-					UIManager.CameraShake();
+					UIManager.CameraShake("Main Camera");
 					break;
 				case Enums.StoryAniType.flashback :
 					GameObject.Find("flashback").transform.GetChild(0).gameObject.SetActive(true);
@@ -467,7 +467,7 @@ public class Scene_story : DialogManager {
 	protected override void EndStory () {
 		if (storyType == Enums.StoryType.ending) {
             var id = chrIdx.ToString();
-			Day7OfferwallAds.Instance.SendRetention("Ending " + Localization.Get(id));
+			BecomeOfferwallAds.Instance.SendRetention("Ending " + Localization.Get(id));
 			if (!startAlbumFlag)
 				Scene_storyList.midAd = true;
 			startAlbumFlag = false;
@@ -476,7 +476,7 @@ public class Scene_story : DialogManager {
             var id = chrIdx.ToString();
 			int chapterIdx = typeIdx / 4;
 			if (chapterIdx == 0 || chapterIdx == 1)
-				Day7OfferwallAds.Instance.SendRetention("Nromal Date" + (chapterIdx) + " " + Localization.Get(id));
+				BecomeOfferwallAds.Instance.SendRetention("Nromal Date" + (chapterIdx) + " " + Localization.Get(id));
 			if (dateChoiceIdx == 0)
 				StartCoroutine(EndNDate());
 			else
@@ -487,7 +487,7 @@ public class Scene_story : DialogManager {
 		} else if (storyType == Enums.StoryType.dateS) {
 			StartCoroutine(OpenIllustFull());
             var id = chrIdx.ToString();
-			Day7OfferwallAds.Instance.SendRetention("Special Date " + Localization.Get(id));
+			BecomeOfferwallAds.Instance.SendRetention("Special Date " + Localization.Get(id));
 		} else if (favor > 0) {
 			OpenFavorPu();
 		} else {
@@ -515,10 +515,10 @@ public class Scene_story : DialogManager {
 			case Enums.StoryType.dateS :
 				// Share entries run from boy0_0: normal dates at chrIdx * 2 + 0 or 1, special
 				// dates at 8 + chrIdx, endings at 12 + chrIdx * 2 + (0 for typeIdx 16, else 1).
-				UIManager.snsShareInfo = new SNSShareInfo(Enums.SNSShareList.boy0_0 + 8 + (int)chrIdx, UIManager.LoadAsset<Texture2D>(string.Empty, XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSimg), XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSment);
+				UIManager.snsShareInfo = new SNSShareInfo(Enums.SNSShareList.nDate_0_0 + 8 + (int)chrIdx, UIManager.LoadAsset<Texture2D>(string.Empty, XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSimg), XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSment);
 				break;
 			case Enums.StoryType.ending :
-				UIManager.snsShareInfo = new SNSShareInfo(Enums.SNSShareList.boy0_0 + 12 + (int)chrIdx * 2 + (typeIdx == 16 ? 0 : 1), UIManager.LoadAsset<Texture2D>(string.Empty, XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSimg), XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSment);
+				UIManager.snsShareInfo = new SNSShareInfo(Enums.SNSShareList.nDate_0_0 + 12 + (int)chrIdx * 2 + (typeIdx == 16 ? 0 : 1), UIManager.LoadAsset<Texture2D>(string.Empty, XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSimg), XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSment);
 				break;
 		}
 	}
@@ -532,7 +532,7 @@ public class Scene_story : DialogManager {
 		PrinoToSingletonGameObject<UIFramework>.Instance.AniFadeIn(true, 2.1f);
 		yield return new WaitForSeconds(2);
 		illustMini_go[1].SetActive(true);
-		UIManager.snsShareInfo = new SNSShareInfo(Enums.SNSShareList.boy0_0 + (int)chrIdx * 2 + (typeIdx == 3 ? 0 : 1), UIManager.LoadAsset<Texture2D>(string.Empty, XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSimg), XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSment);
+		UIManager.snsShareInfo = new SNSShareInfo(Enums.SNSShareList.nDate_0_0 + (int)chrIdx * 2 + (typeIdx == 3 ? 0 : 1), UIManager.LoadAsset<Texture2D>(string.Empty, XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSimg), XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSment);
 	}
 
 	void OpenFavorPu () {
@@ -563,7 +563,7 @@ public class Scene_story : DialogManager {
 
 				if (typeIdx == 0 || typeIdx == 1 || typeIdx == 2) {
                     var id = chrIdx.ToString();
-					Day7OfferwallAds.Instance.SendRetention("story " + Localization.Get(id) + chapterNum + "-" + chapterIndex);
+					BecomeOfferwallAds.Instance.SendRetention("story " + Localization.Get(id) + chapterNum + "-" + chapterIndex);
 				}
                 // Parts 2, 6 and 10 move on to the story list when it is not already on the stack;
                 // every other case pops back.
@@ -580,7 +580,7 @@ public class Scene_story : DialogManager {
 			case Enums.StoryType.dateN :
 				if (typeIdx == 0 || typeIdx == 1) {
                     var id = chrIdx.ToString();
-					Day7OfferwallAds.Instance.SendRetention("NoramlDate " + Localization.Get(id) + " " + (typeIdx));
+					BecomeOfferwallAds.Instance.SendRetention("NoramlDate " + Localization.Get(id) + " " + (typeIdx));
 				}
 				UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_POP);
 				break;
@@ -673,7 +673,7 @@ public class Scene_story : DialogManager {
 		else if (gui.name == "pageBuyHint") {
 			var go = UIManager.OpenPu("Panel_buyHint");
 			go.GetComponentInChildren<UI_Boy>().SetBoy((int)chrIdx);
-			go.GetComponentInChildren<SetString>().type = (Enums.StringTableType.buyHint0 + (int)chrIdx);
+			go.GetComponentInChildren<SetString>().type = (Enums.StringTableType.hint0 + (int)chrIdx);
 			PDataBase.UpdateWealthInfo();
 		}
 
@@ -705,9 +705,9 @@ public class Scene_story : DialogManager {
 			// again only replays the cat animation.
 			if (!PDataBase.isSNSShare[(typeIdx == 3 ? 0 : 1) + (int)chrIdx * 2, 0, 0]) {
 				if (WealthInfo.CheckWealth(new WealthInfo(WealthInfo.Type.cash, Enums.ConstantsTableType.priceStoryItem), true) == Enums.ErrorCode.S_OK) {
-					PDataBase.ShareSNS(Enums.SNSShareList.boy0_0 + (typeIdx == 3 ? 0 : 1) + (int)chrIdx * 2, Enums.SNSType.twitter, Enums.SNSShareState.show);
+					PDataBase.ShareSNS(Enums.SNSShareList.nDate_0_0 + (typeIdx == 3 ? 0 : 1) + (int)chrIdx * 2, Enums.SNSType.twitter, Enums.SNSShareState.show);
 					StartCoroutine(CatAni());
-					Day7OfferwallAds.Instance.SendRetention((chrIdx) + " 노멀데이트" + (typeIdx == 3 ? 1 : 2) + " 과금");
+					BecomeOfferwallAds.Instance.SendRetention((chrIdx) + " 노멀데이트" + (typeIdx == 3 ? 1 : 2) + " 과금");
 					CloudDataManager.Instance.TryCloudSave();
 				} else {
 					PrinoToSingletonGameObject<UIFramework>.Instance.OpenPopup(Localization.Get("text34"), null, UIFramework.ButtonType.two,
@@ -724,7 +724,7 @@ public class Scene_story : DialogManager {
 					CheckDateFavor();
 					break;
 				case Enums.StoryType.dateS :
-					PDataBase.ShareSNS(Enums.SNSShareList.boy0_0 + 8 + (int)chrIdx, Enums.SNSType.twitter, Enums.SNSShareState.show);
+					PDataBase.ShareSNS(Enums.SNSShareList.nDate_0_0 + 8 + (int)chrIdx, Enums.SNSType.twitter, Enums.SNSShareState.show);
 					// Index 7 is fixed here because the special date always sits at that index.
 					if (PDataBase.storyState[(int)chrIdx, 7] != 2) {
 						favor += XMLTableManager.constantsTable[14].Value;

@@ -1,9 +1,7 @@
-using SA.Common.Pattern;
 
 using UnityEngine;
 
 using FenbeNia;
-using FenbeNia.Soomla;
 
 /// <summary>
 /// Story selection screen for the character in PData.curBoyIdx. Button clicks arrive by GameObject
@@ -333,7 +331,7 @@ public class Scene_storyList : MonoBehaviour
                 Enums.ChrList value = (Enums.ChrList)boyIdx;
                 bName = Localization.Get(value.ToString());
 
-                Day7OfferwallAds.Instance.SendRetention(bName + " 스토리 강제 오픈");
+                BecomeOfferwallAds.Instance.SendRetention(bName + " 스토리 강제 오픈");
                 CloudDataManager.Instance.TryCloudSave();
             }
             else
@@ -491,7 +489,7 @@ public class Scene_storyList : MonoBehaviour
         {
             if(PDataBase.isClearTutorial[0] == false)
             {
-                FindObjectOfType<UI_Tutorial>().EndTutorialDel();
+                FindObjectOfType<UI_Tutorial>().EndTutorialDel(null);
             }
 
             UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_INSERT, UIManager.Scene.ingame, UIManager.Scene.main);

@@ -2,14 +2,11 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SimpleJSON;
 using Facebook;
 using Facebook.Unity;
 using FenbeNia;
 using System.Xml.Serialization;
 using System.Linq;
-using Assets.SimpleAndroidNotifications;
-using Tapjoy;
 using UnityEngine.SceneManagement;
 
 public class UIManager : UIManagerBase<UIManager>
@@ -77,8 +74,8 @@ public class UIManager : UIManagerBase<UIManager>
     {
         Day7InappManager.PurchaseSucceedEvent += OnPurchaseSucceed;
         Day7InappManager.RestoreSucceedEvent += ResotrePurchase;
-        Day7OfferwallAds.Event_OfferwallSuccess += OfferwallSuccess;
-        Day7VideoAdManager.Instance.Day7VideoAdFinished += BecomeVideoAdsFinished;
+        BecomeOfferwallAds.Event_OfferwallSuccess += OfferwallSuccess;
+        Day7GlobalVideoAdManager.Instance.Day7VideoAdFinished += BecomeVideoAdsFinished;
 
         TwitterManager.Instance.OnTwitterPostSuccess += OnTwitterPostSuccess;
         PDataBase.IsClearReview = true;
@@ -88,8 +85,8 @@ public class UIManager : UIManagerBase<UIManager>
     {
         Day7InappManager.PurchaseSucceedEvent -= OnPurchaseSucceed;
         Day7InappManager.RestoreSucceedEvent -= ResotrePurchase;
-        Day7OfferwallAds.Event_OfferwallSuccess -= OfferwallSuccess;
-        Day7VideoAdManager.Instance.Day7VideoAdFinished -= BecomeVideoAdsFinished;
+        BecomeOfferwallAds.Event_OfferwallSuccess -= OfferwallSuccess;
+        Day7GlobalVideoAdManager.Instance.Day7VideoAdFinished -= BecomeVideoAdsFinished;
         TwitterManager.Instance.OnTwitterPostSuccess -= OnTwitterPostSuccess;
     }
 
@@ -292,7 +289,7 @@ public class UIManager : UIManagerBase<UIManager>
             }
             else
             {
-                PDataBase.ClearWealthEvent((int)Enums.WealthEvent.sns_twitter_share, 0);
+                PDataBase.ClearWealthEvent((int)Enums.WealthEvent.rec_twitter, 0);
                 PuWealthEvent pu = GameObject.FindObjectOfType<PuWealthEvent>();
                 if (pu)
                 {
@@ -323,7 +320,7 @@ public class UIManager : UIManagerBase<UIManager>
             }
             else
             {
-                PDataBase.ClearWealthEvent((int)Enums.WealthEvent.sns_twitter_share, 0);
+                PDataBase.ClearWealthEvent((int)Enums.WealthEvent.rec_twitter, 0);
                 PuWealthEvent pu = GameObject.FindObjectOfType<PuWealthEvent>();
                 if(pu)
                 {
@@ -422,7 +419,7 @@ public class UIManager : UIManagerBase<UIManager>
             Day7ADLib.Instance.SetAdFree();
             PDataBase.IsADFree = true;
         }
-        if (PData.WingState == Enums.ItemState.notOwn)
+        if (PData.WingState == Enums.ItemState.buyable)
         {
             PData.WingState = Enums.ItemState.wearing;
         }
@@ -475,7 +472,7 @@ public class UIManager : UIManagerBase<UIManager>
             Day7ADLib.Instance.SetAdFree();
             PDataBase.IsADFree = true;
         }
-        if (PData.WingState == Enums.ItemState.notOwn)
+        if (PData.WingState == Enums.ItemState.buyable)
         {
             PData.WingState = Enums.ItemState.wearing;
         }
@@ -494,7 +491,7 @@ public class UIManager : UIManagerBase<UIManager>
             FindObjectOfType<UI_puCharge>().UpdateUI();
         }
         
-        Day7OfferwallAds.Instance.SendBuy(null, product.product_id, product.product_id, product.product_cost);
+        BecomeOfferwallAds.Instance.SendBuy(null, product.product_id, product.product_id, product.product_cost);
         CloudDataManager.Instance.TryCloudSave();
     }
 
@@ -649,7 +646,7 @@ public class UIManager : UIManagerBase<UIManager>
             OpenChargePu();
         }else if(gui.name.Contains("puCharge"))
         {
-            puChargeType = Lumi.StringRemove0UptoWord(gui.name, "puCharge") < 2 ? 0: 1;
+            puChargeType = Prisalin.StringRemove0UptoWord(gui.name, "puCharge") < 2 ? 0: 1;
             OpenChargePu();
         }
         else if(gui.name == "closePuCharge")
@@ -694,14 +691,14 @@ public class UIManager : UIManagerBase<UIManager>
         else if (gui.name.Contains("IAB") && gui.name != "puIAB")
         {
             print("google IAB");
-            int idx = Lumi.StringRemove0UptoWord(gui.name, "IAB");
+            int idx = Prisalin.StringRemove0UptoWord(gui.name, "IAB");
             
             Day7InappManager.Instance.InappPurchase(((Enums.ANDROID_SKU)idx).ToString());
             isClickBtn = true;
         }
         else if (gui.name == "free0") //무료충전소
         {
-            Day7OfferwallAds.Instance.ShowOfferwall2();
+            BecomeOfferwallAds.Instance.ShowOfferwall2();
             isClickBtn = true;
         }
         else if (gui.name.Contains("videoAD"))
@@ -710,13 +707,13 @@ public class UIManager : UIManagerBase<UIManager>
             {
                 return;
             }
-            videoIdx = Lumi.StringRemove0UptoWord(gui.name, "videoAD_");
-            Day7VideoAdManager.Instance.ShowVideoAd();
+            videoIdx = Prisalin.StringRemove0UptoWord(gui.name, "videoAD_");
+            Day7GlobalVideoAdManager.Instance.ShowVideoAd();
         }
         else if (gui.name.Contains("evt"))
         {
             lastGUIName = gui.name;
-            WealthChgEvent(Lumi.StringRemove0UptoWord(gui.name, "evt"));
+            WealthChgEvent(Prisalin.StringRemove0UptoWord(gui.name, "evt"));
         }
         else if (gui.name == "shareKas")
         {
@@ -724,7 +721,7 @@ public class UIManager : UIManagerBase<UIManager>
         else if (gui.name == "shareTW")
         {
             lastGUIName = gui.name;
-            if(PDataBase.isSNSShare[(int)snsShareInfo.idx, (int)Enums.SNSType.twitter, (int)Enums.SNSShareState.clear] == true)
+            if(PDataBase.isSNSShare[(int)snsShareInfo.idx, (int)Enums.SNSType.twitter, (int)Enums.SNSShareState.reward] == true)
             {
                 PrinoToSingletonGameObject<UIFramework>.Instance.OpenPopup(Localization.Get("text40"), "Notice", UIFramework.ButtonType.one);
                 return;
@@ -768,13 +765,13 @@ public class UIManager : UIManagerBase<UIManager>
     public static void OpenFreeWealthChg(object o)
     {
         print("무료충전소");
-        Day7OfferwallAds.Instance.ShowOfferwall2();
+        BecomeOfferwallAds.Instance.ShowOfferwall2();
     }
 
     void Day7FacebookAPIOnReward()
     {
         Debug.LogError("보상지급!!");
-        PDataBase.ClearWealthEvent((int)Enums.WealthEvent.sns_facebook_share, 0);
+        PDataBase.ClearWealthEvent((int)Enums.WealthEvent.rec_facebook, 0);
         PuWealthEvent pu = GameObject.FindObjectOfType<PuWealthEvent>();
         if (pu)
         {
@@ -1091,7 +1088,7 @@ public class UIManager : UIManagerBase<UIManager>
             return;
         }
 
-        if (PData.CurPotionData.tbl.Style == boyIdx && PData.CurDress >= boyIdx * 4 && PData.CurDress <= boyIdx * 4 + 3
+        if (PData.CurPotionData.tbl.style == boyIdx && PData.CurDress >= boyIdx * 4 && PData.CurDress <= boyIdx * 4 + 3
             && PData.DressLv[boyIdx] - 1 >= PData.boy[boyIdx].nextEpisode / 3)
         {
             go.transform.GetChild(0).gameObject.SetActive(true);
@@ -1105,7 +1102,7 @@ public class UIManager : UIManagerBase<UIManager>
 
     public static bool IsTutorialBtn(string s)
     {
-        if (PDataBase.isClearTutorial[(int)Enums.TutorialInGame.tutorial] == true
+        if (PDataBase.isClearTutorial[(int)Enums.Tutorial.main] == true
             || s.Contains(XMLTableManager.tutorialTable[UI_Tutorial.idx].chr_btnName))
         {
             return true;
@@ -1116,7 +1113,7 @@ public class UIManager : UIManagerBase<UIManager>
     public static void NextTutorial()
     {
         UI_Tutorial go = GameObject.FindObjectOfType<UI_Tutorial>();
-        if (!PDataBase.isClearTutorial[(int)Enums.TutorialInGame.tutorial] 
+        if (!PDataBase.isClearTutorial[(int)Enums.Tutorial.main] 
             && go)
         {
             go.NextTutorial();
@@ -1142,7 +1139,7 @@ public class UIManager : UIManagerBase<UIManager>
             if (PData.boy[boyIdx].Favor <= int.Parse(Constants.endingPoint[i]))
             {
                 lbl.text = Localization.Get(textTable[i, 0]);
-                lbl.color = Lumi.HexToColor(textTable[i, 1]);
+                lbl.color = Prisalin.HexToColor(textTable[i, 1]);
                 return lbl.text;
             }
         }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using FenbeNia;
-using FenbeNia.Soomla;
 
 /// <summary>
 /// Builds a layered character portrait. The sp2d slots are: 0 outfit, 1 face, 2 closed-eye overlay,

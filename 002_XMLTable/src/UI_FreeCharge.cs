@@ -7,7 +7,7 @@ public class UI_FreeCharge : MonoBehaviour
 {
     public void OnClickFreeCharge()
     {
-        Day7OfferwallAds.Instance.ShowOfferwall2();
+        BecomeOfferwallAds.Instance.ShowOfferwall2();
         UIManager.isClickBtn = true;
     }
 }

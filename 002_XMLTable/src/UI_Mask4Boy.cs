@@ -55,7 +55,7 @@ public class UI_Mask4Boy : MonoBehaviour
 	{
 		// idx is zero-based while file names are one-based, so idx 0 loads "popup_p0_1_character1"
 		// under asset name "boy0".
-		GetComponent<UI2DSprite>().sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", "popup_p0_1_character"+(idx+1), true, assetName:"boy" + idx);
+		GetComponent<UI2DSprite>().sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", "popup_p0_1_character"+(idx+1), true, abPath:"boy" + idx);
 		GetComponentInChildren<UI_Boy>().SetBoy(idx, false);
 	}
 	

@@ -24,7 +24,7 @@ public class UI_Package : MonoBehaviour {
     {
         // Reads the index again on every enable, so renaming the object changes which purchase it
         // checks.
-        idx = Lumi.StringRemove0UptoWord(gameObject.name, "pkg");
+        idx = Prisalin.StringRemove0UptoWord(gameObject.name, "pkg");
         CheckPkg();
     }
 

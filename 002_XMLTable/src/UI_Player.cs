@@ -114,7 +114,7 @@ public class UI_Player : MonoBehaviour
 			curPotionLv = potionIdx != -2 ? potionLv : PData.CurPotionLv;
 			for(int i = 0; i < 2; i++)
 			{
-				sp2d[i].sprite2D = UIManager.LoadAsset<Sprite>("image/char/player/", tblParts.Hair[curPotionLv-1, i], true, assetName:"player"+tblPotion.style);
+				sp2d[i].sprite2D = UIManager.LoadAsset<Sprite>("image/char/player/", tblParts.Hair[curPotionLv-1, i], true, abPath:"player"+tblPotion.style);
 				sp2d[i].MakePixelPerfect();
 			}
 			foreach(var v in sp) v.atlas = Resources.Load<UIAtlas>("image/char/player/"+tblPotion.style+"/"+(Enums.StyleType)tblPotion.style+"Atlas");
@@ -131,7 +131,7 @@ public class UI_Player : MonoBehaviour
 	public void UpdateDress()
 	{
 		if(PData.CurDress < 0)	sp2dBody.sprite2D = UIManager.LoadAsset<Sprite>("image/char/player/", "basic_body");
-		else					sp2dBody.sprite2D = UIManager.LoadAsset<Sprite>("image/char/player/", "body"+PData.CurDress, true, assetName:"playerBody");
+		else					sp2dBody.sprite2D = UIManager.LoadAsset<Sprite>("image/char/player/", "body"+PData.CurDress, true, abPath:"playerBody");
 	}
 	
 	public void SetFaceDef()

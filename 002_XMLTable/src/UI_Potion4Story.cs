@@ -87,7 +87,7 @@ public class UI_Potion4Story : MonoBehaviour
 		if(PDataBase.storyState[PData.curBoyIdx, idx] == 2)
 		{
 			sp[5].gameObject.SetActive(true);
-			lbl.text = XMLTable.StringTable.GetMent(Enums.StringTableType.storyName_2 + PData.curBoyIdx, idx);
+			lbl.text = XMLTable.StringTable.GetMent(Enums.StringTableType.storyTitle0 + PData.curBoyIdx, idx);
 		}
 	}
 	

@@ -153,7 +153,7 @@ public class UI_ShopPotionItem : MonoBehaviour
             {
                 // The glow shows only when the next level's price fits within the BallBP wallet
                 // plus PData.BallBP. A max-level button never glows.
-                if (sprite[1].GetComponent<UIButton>().normalSprite != "btn_p4_7" && (ulong)tbl.PriceValue[lv - 1] <= (ulong)(PDataBase.wealth[(int)Enums.WealthType.BallBP].Value + PData.BallBP))
+                if (sprite[1].GetComponent<UIButton>().normalSprite != "btn_p4_7" && (ulong)tbl.PriceValue[lv - 1] <= (ulong)((long)PDataBase.wealth[(int)WealthInfo.Type.BP].Value + PData.BallBP))
                 {
                     sprite[1].transform.Find("btnAni").gameObject.SetActive(true);
                 }

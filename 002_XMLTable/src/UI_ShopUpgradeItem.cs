@@ -75,7 +75,7 @@ public class UI_ShopUpgradeItem : MonoBehaviour
         {
             // Accessories are priced in Gold alone. Other types compare against the BallBP wallet
             // plus PData.BallBP. priceValue must parse as an unsigned integer.
-            ani.gameObject.SetActive(ulong.Parse(tbl.priceValue) <= (ulong)(mainType == Enums.UpgradeMainType.accessory ? PDataBase.wealth[(int)Enums.WealthType.Gold].Value : PDataBase.wealth[(int)Enums.WealthType.BallBP].Value + PData.BallBP));
+            ani.gameObject.SetActive(ulong.Parse(tbl.priceValue) <= (ulong)(mainType == Enums.UpgradeMainType.accessory ? PDataBase.wealth[(int)FenbeNia.WealthInfo.Type.cash].Value : (ulong)((long)PDataBase.wealth[(int)FenbeNia.WealthInfo.Type.BP].Value + PData.BallBP)));
         }
     }
 

@@ -141,7 +141,7 @@ public class UI_Tutorial : MonoBehaviour
         puTutorial_sp2d.sprite2D = puTutorial_sp[int.Parse(XMLTableManager.tutorialTable[idx].chr_btnName)];
         puTutorial_lbl.text = XMLTableManager.tutorialTable[idx].ment_delay;
         TweenAlpha.Begin(puTutorial_lbl.gameObject, 0.5f, 1.0f).from = 0f;
-        Lumi.TweenResetStart(puTutorial_lbl.gameObject);
+        Prisalin.TweenResetStart(puTutorial_lbl.gameObject);
     }
 
     public void PrevTutorial()  // ←버튼

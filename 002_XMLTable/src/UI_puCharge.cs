@@ -3,9 +3,8 @@ using UnityEngine;
 
 using XMLTable;
 using FenbeNia;
-using AUDIO;
 
-using Enums;
+using static Enums;
 
 public class UI_puCharge : MonoBehaviour
 {
@@ -137,7 +136,7 @@ public class UI_puCharge : MonoBehaviour
 
     public void OnClickFreeCharge()
     {
-        Day7OfferwallAds.Instance.ShowOfferwall2();        
+        BecomeOfferwallAds.Instance.ShowOfferwall2();        
         UIManager.isClickBtn = true;
     }
 

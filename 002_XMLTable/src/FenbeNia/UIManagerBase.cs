@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ClockStone;
-using DarkTonic.MasterAudio;
 using System;
 
 public struct SNSShareInfo

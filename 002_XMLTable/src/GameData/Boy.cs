@@ -71,7 +71,7 @@ namespace GameData
                 // Lines for this character have type 9 + idx. The line shown is nextEpisode, or
                 // the one after it once story slot 14 is completed. Max keeps the -1 default at
                 // index 0.
-                return XMLTableManager.stringTable.Where(t => t.type == (int)(9 + idx)).ElementAt(Mathf.Max(0, nextEpisode + (PDataBase.storyState[idx, 14] == (int)Enums.StoryState.completed ? 1 : 0))).ment;
+                return XMLTableManager.stringTable.Where(t => t.type == (int)(9 + idx)).ElementAt(Mathf.Max(0, nextEpisode + (PDataBase.storyState[idx, 14] == (int)Enums.StoryState.read ? 1 : 0))).ment;
             }
         }
 
@@ -95,17 +95,17 @@ namespace GameData
 
         public void BuyDress()
         {
-            dressState = (int)Enums.ItemState.active;
+            dressState = (int)Enums.ItemState.wearing;
             PData.SaveBoy();
             // Buying the outfit opens story slot 7 for this character.
             PDataBase.UpdateStoryState((Enums.ChrList)idx, 7, Enums.StoryState.opened);
-            Day7OfferwallAds.Instance.SendRetention(XMLTableManager.boyTable[idx].dressName + "(" + ((Enums.ChrList)idx).ToString() + ")");
+            BecomeOfferwallAds.Instance.SendRetention(XMLTableManager.boyTable[idx].dressName + "(" + ((Enums.ChrList)idx).ToString() + ")");
         }
 
         public void SetDress(bool dress)
         {
             // true sets the active state and false sets equipped, whatever the names suggest.
-            dressState = dress ? (int)Enums.ItemState.active : (int)Enums.ItemState.equipped;
+            dressState = dress ? (int)Enums.ItemState.wearing : (int)Enums.ItemState.wearable;
             PData.SaveBoy();
         }
 
@@ -121,7 +121,7 @@ namespace GameData
             hint = true;
             PData.SaveBoy();
             string boyName = Localization.Get((Enums.ChrList)idx + "", true);
-            Day7OfferwallAds.Instance.SendRetention(boyName + " " + Localization.Get("text232", true));
+            BecomeOfferwallAds.Instance.SendRetention(boyName + " " + Localization.Get("text232", true));
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace GameData
         /// Built once from the table as it stands when the Cat is created, and run again on every
         /// enumeration.
         /// </summary>
-        public IEnumerable<ShopUpgradeTable> catPawTable = XMLTableManager.shopUpgradeTable.Where(t => t.mainType == (int)Enums.MainShopTub.catPaw);        
+        public IEnumerable<ShopUpgradeTable> catPawTable = XMLTableManager.shopUpgradeTable.Where(t => t.mainType == (int)Enums.UpgradeMainType.catPaw);        
 
         public virtual float PawCnt
         {

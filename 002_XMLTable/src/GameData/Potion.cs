@@ -59,7 +59,7 @@ namespace GameData
                 int prevnum = (num - 1 == 3 || num - 1 == 7 || num - 1 == 11) ? num - 2 : num - 1;
                 // A slot opens only if it is the first one or the previous one is completed.
                 // Otherwise the flag tells the game an earlier story is unread.
-                if (num == 0 || (num != 0 && PDataBase.storyState[tbl.style, prevnum] == (int)Enums.StoryState.completed))
+                if (num == 0 || (num != 0 && PDataBase.storyState[tbl.style, prevnum] == (int)Enums.StoryState.read))
                 {
                     PDataBase.UpdateStoryState((Enums.ChrList)tbl.Style, num, Enums.StoryState.opened);
                     // Goes through the setter, which saves the boy record.

@@ -1,0 +1,3 @@
+public partial class OneShotTester {
+    public global::UnityEngine.GameObject ParticleA;
+}

@@ -1,0 +1,7 @@
+public partial class Scene_choice
+{
+    enum State
+    {
+        None
+    }
+}

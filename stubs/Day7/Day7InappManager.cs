@@ -1,0 +1,47 @@
+// Stand-in for the publisher's in-app billing (Day7InappManager): answers unpaid; a test approves purchases.
+using System;
+using UnityEngine;
+
+public class Day7InappManager
+{
+    public class Product
+    {
+        public string product_id;
+        public ulong product_give_cash;
+        public double product_cost;
+    }
+
+    public static event Action<Product> PurchaseSucceedEvent;
+    public static event Action<string> RestoreSucceedEvent;
+
+    static Day7InappManager instance;
+    public static Day7InappManager Instance { get { return instance ?? (instance = new Day7InappManager()); } }
+
+    public void InappPurchase(string productId)
+    {
+        Debug.Log("[Store] purchase of " + productId + " was not completed");
+    }
+
+    public void RestorePurchasedItem()
+    {
+        Debug.Log("[Store] no purchases to restore");
+    }
+
+    // Stand-in only: the store approved a purchase of productId.
+    public static void StandInApprove(string productId, ulong giveCash, double cost)
+    {
+        if (PurchaseSucceedEvent != null)
+        {
+            PurchaseSucceedEvent(new Product { product_id = productId, product_give_cash = giveCash, product_cost = cost });
+        }
+    }
+
+    // Stand-in only: the store restored an earlier purchase of productId.
+    public static void StandInApproveRestore(string productId)
+    {
+        if (RestoreSucceedEvent != null)
+        {
+            RestoreSucceedEvent(productId);
+        }
+    }
+}
