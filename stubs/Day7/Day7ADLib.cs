@@ -1,5 +1,4 @@
 // Stand-in for the publisher's ad library (Day7ADLib): shows no ads, prints the ad a user would have seen.
-using System;
 using System.Globalization;
 using UnityEngine;
 

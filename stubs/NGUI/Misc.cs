@@ -22,7 +22,7 @@ public static class NGUITools
 
 public class BetterList<T>
 {
-    public T[] buffer = new T[8];
+    T[] buffer = new T[8];
     public int size;
 
     public T this[int i]
@@ -54,12 +54,6 @@ public class BetterList<T>
     {
         System.Array.Copy(buffer, i + 1, buffer, i, size - i - 1);
         buffer[--size] = default(T);
-    }
-
-    public void Clear()
-    {
-        System.Array.Clear(buffer, 0, size);
-        size = 0;
     }
 }
 

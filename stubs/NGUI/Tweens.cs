@@ -1,5 +1,4 @@
 // Stand-in for NGUI's tweens: move alpha, position, rotation or scale from `from` to `to` on the simulated clock.
-using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -10,7 +9,6 @@ public abstract class UITweener : MonoBehaviour
     public AnimationCurve animationCurve;
     public float delay;
     public float duration = 1f;
-    public List<EventDelegate> onFinished = new List<EventDelegate>();
     float mFactor;
     bool mForward = true;
     bool mStarted;
@@ -44,9 +42,7 @@ public abstract class UITweener : MonoBehaviour
             }
         }
         Sample();
-        if (!finished) return;
-        enabled = false;
-        EventDelegate.Execute(onFinished);
+        if (finished) enabled = false;
     }
 
     void Sample()
@@ -64,12 +60,6 @@ public abstract class UITweener : MonoBehaviour
     public void PlayForward()
     {
         mForward = true;
-        enabled = true;
-    }
-
-    public void PlayReverse()
-    {
-        mForward = false;
         enabled = true;
     }
 

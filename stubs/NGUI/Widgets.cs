@@ -72,7 +72,7 @@ public class AnimatedAlpha : MonoBehaviour
 
 public class UIButtonColor : MonoBehaviour
 {
-    public enum State { Normal, Hover, Pressed, Disabled }
+    public enum State { Normal, Disabled }
 
     public State state { get; private set; }
 
@@ -119,10 +119,8 @@ public class UIButton : UIButtonColor
 public class UIToggle : MonoBehaviour
 {
     public static BetterList<UIToggle> list = new BetterList<UIToggle>();
-    public static UIToggle current;
     public int group;
     public bool startsActive;
-    public List<EventDelegate> onChange = new List<EventDelegate>();
     bool mValue;
     bool mStarted;
 
@@ -131,7 +129,7 @@ public class UIToggle : MonoBehaviour
         get { return mStarted ? mValue : startsActive; }
         set
         {
-            if (mStarted) Set(value, true);
+            if (mStarted) Set(value);
             else startsActive = value;
         }
     }
@@ -151,10 +149,10 @@ public class UIToggle : MonoBehaviour
     protected void Start()
     {
         mStarted = true;
-        Set(startsActive, false);
+        Set(startsActive);
     }
 
-    void Set(bool state, bool notify)
+    void Set(bool state)
     {
         if (mValue == state) return;
         if (state && group != 0)
@@ -163,16 +161,11 @@ public class UIToggle : MonoBehaviour
             {
                 UIToggle t = list[i];
                 if (t == this || t.group != group) continue;
-                if (t.mStarted) t.Set(false, true);
+                if (t.mStarted) t.Set(false);
                 else t.startsActive = false;
             }
         }
         mValue = state;
-        if (!notify) return;
-        UIToggle prev = current;
-        current = this;
-        EventDelegate.Execute(onChange);
-        current = prev;
     }
 }
 

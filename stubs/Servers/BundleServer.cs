@@ -1,4 +1,4 @@
-// Stand-in for the asset-bundle server: serves the bundles it holds under /FaceRentalShopGlobal/<EN|JP|TW>/Android/.
+// Stand-in for the asset-bundle server: serves the bundles it holds under /<game>/<EN|JP|TW>/Android/.
 using System;
 using System.Linq;
 using System.Text;
@@ -15,7 +15,7 @@ namespace StandIn
         public static WebReply Handle(string url, byte[] postData)
         {
             string[] parts = Uri.UnescapeDataString(new Uri(url).AbsolutePath).Trim('/').Split('/');
-            if (parts.Length != 4 || parts[0] != "FaceRentalShopGlobal" || !languages.Contains(parts[1]) || parts[2] != "Android" || !parts[3].EndsWith(Extension))
+            if (parts.Length != 4 || !languages.Contains(parts[1]) || parts[2] != "Android" || !parts[3].EndsWith(Extension))
             {
                 return WebServers.NotFound();
             }
