@@ -11,7 +11,6 @@ public class BootTests : World
     public void FirstSceneFollowsStoredConsent(int permissionKey, string expected)
     {
         if (permissionKey > 0) PlayerPrefs.SetInt("ES2ID_pData_PermissionKey", permissionKey);
-        new GameObject("UIManager").AddComponent<UIManager>();
         Simulation.Run(1f);
 
         Assert.Empty(Simulation.Errors);

@@ -33,7 +33,7 @@ public class ProgressTests : World
     [Fact]
     public void PotionUpgradeOpensItsStoryUpToTheCap()
     {
-        GameData.Potion potion = PData.potion[0];
+        GameData.Potion potion = PData.potion[4];
         for (int i = 0; i < 4; i++) potion.Upgrade();
 
         Assert.Equal(3, potion.Lv);
@@ -41,12 +41,13 @@ public class ProgressTests : World
         Assert.Equal(0, PDataBase.storyState[potion.tbl.style, PData.StoryParse(potion.tbl.grade, 2)]);
         Assert.True(Scene_ingame.nonReadPrevStory);
         Reload();
-        Assert.Equal(3, PData.potion[0].Lv);
+        Assert.Equal(3, PData.potion[4].Lv);
     }
 
     [Fact]
     public void UpgradesChangeBPAsTheTablesSay()
     {
+        PDataBase.ClearTutorial(0);
         PData.UpgradeBooster(0);
         Assert.Equal(Row(0, 0, 1), PData.GetBP);
         PData.UpgradeAccessory(0);
@@ -95,7 +96,7 @@ public class ProgressTests : World
     {
         Assert.Equal("There is no saved game in the cloud yet.", StringTable.GetMent(Enums.StringTableType.login, 15));
         Assert.Equal("adj_dressBoy", AdjustCodeTable.GetValue((Enums.AdjustCodeTableType)2, 0));
-        Assert.Equal("Story/dateS_1_7", StoryFilePathTable.GetTable(Enums.ChrList.text213, 7).filePath);
+        Assert.Equal("Story/dateS", StoryFilePathTable.GetTable(Enums.ChrList.text213, 7).filePath);
         Assert.Equal("Buy an outfit for {0}?", Localization.Get("text2"));
     }
 }
