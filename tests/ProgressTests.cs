@@ -40,6 +40,7 @@ public class ProgressTests : World
         Assert.Equal((int)Enums.StoryState.opened, PDataBase.storyState[potion.tbl.style, PData.StoryParse(potion.tbl.grade, 1)]);
         Assert.Equal(0, PDataBase.storyState[potion.tbl.style, PData.StoryParse(potion.tbl.grade, 2)]);
         Assert.True(Scene_ingame.nonReadPrevStory);
+        PDataBase.ClearTutorial(0); // loading resets the first potion until the first tutorial is cleared
         Reload();
         Assert.Equal(3, PData.potion[0].Lv);
     }
@@ -57,6 +58,7 @@ public class ProgressTests : World
         Assert.Equal(Row(1, 4, 1), PData.cat.MaxBP);
         Assert.Equal((int)(Row(1, 3, 1) * PData.cat.PawCnt), PData.cat.GetBP);
 
+        PDataBase.ClearTutorial(0); // loading resets the last cat paw until the first tutorial is cleared
         Reload();
         Assert.Equal(1, PData.BoosterLv[0]);
         Assert.Equal(Row(1, 4, 1), PData.cat.MaxBP);

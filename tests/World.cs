@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection.Emit;
 using FenbeNia;
 using StandIn;
 using UnityEngine;
@@ -20,10 +21,17 @@ public abstract class World
     }
 
     // Re-runs the save classes' static set-up, so declared defaults come back before the save is read.
+    // Called through a new method: on .NET 10 TypeInitializer.Invoke does nothing once a type is initialized.
     protected static void Reload()
     {
-        typeof(PDataBase).TypeInitializer.Invoke(null, null);
-        typeof(PData).TypeInitializer.Invoke(null, null);
+        foreach (Type t in new[] { typeof(PDataBase), typeof(PData) })
+        {
+            DynamicMethod dm = new DynamicMethod("Reload", null, Type.EmptyTypes, typeof(World).Module, true);
+            ILGenerator il = dm.GetILGenerator();
+            il.Emit(OpCodes.Call, t.TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            ((Action)dm.CreateDelegate(typeof(Action)))();
+        }
     }
 
     protected static string Top()
