@@ -1,4 +1,5 @@
-// Stand-in for the cloud save sign-in: signs in offline and keeps the cloud copy in a local file.
+// Stand-in for the cloud save sign-in: signs in offline, keeps the cloud copy in a local file and reports it at sign-in.
+using System;
 using System.IO;
 using UnityEngine;
 
@@ -8,6 +9,9 @@ public class CloudSaveManager : MonoBehaviour
 
     static string CopyPath { get { return Path.Combine(Application.persistentDataPath, "cloud_save.txt"); } }
 
+    // Called after each sign-in with the cloud copy found for the account, or null when there is none.
+    public Action<string> OnLogin;
+
     public void Login()
     {
         if (!IsLogin())
@@ -16,6 +20,10 @@ public class CloudSaveManager : MonoBehaviour
             PlayerPrefs.Save();
         }
         Debug.Log("[Cloud] signed in");
+        if (OnLogin != null)
+        {
+            OnLogin(Download());
+        }
     }
 
     public void Logout()

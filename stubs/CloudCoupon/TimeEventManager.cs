@@ -31,8 +31,6 @@ public class TimeEventManager : MonoBehaviour
     {
         new TimedEvent { id = "monthly", name = "Monthly gift", gems = 100,
             run = d => new[] { new DateTime(d.Year, d.Month, 1), new DateTime(d.Year, d.Month, 1).AddMonths(1).AddDays(-1) } },
-        new TimedEvent { id = "weekend", name = "Weekend bonus", gems = 200,
-            run = d => d.DayOfWeek == DayOfWeek.Saturday ? new[] { d, d.AddDays(1) } : d.DayOfWeek == DayOfWeek.Sunday ? new[] { d.AddDays(-1), d } : null },
     };
 
     public Action<DataServerEvent> OnHasEvent;

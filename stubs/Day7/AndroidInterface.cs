@@ -1,5 +1,4 @@
-// Stand-in for the ad library's Android permission bridge: a permission is granted once requested.
-using System.Collections.Generic;
+// Stand-in for the ad library's Android permission bridge: a permission is granted once requested and stays with the app's data.
 using System.Linq;
 using UnityEngine;
 
@@ -14,17 +13,18 @@ namespace Day7AdPlugin
 
     public static class AndroidInterface
     {
-        static readonly HashSet<PERMISSION> granted = new HashSet<PERMISSION>();
-
         public static bool checkPermission(params PERMISSION[] permissions)
         {
-            return permissions.All(granted.Contains);
+            return permissions.All(p => PlayerPrefs.GetInt("StandIn.Permission." + p) == 1);
         }
 
         public static void requestPermission(params PERMISSION[] permissions)
         {
             Debug.Log("[Permission] allowed: " + string.Join(", ", permissions));
-            granted.UnionWith(permissions);
+            foreach (PERMISSION p in permissions)
+            {
+                PlayerPrefs.SetInt("StandIn.Permission." + p, 1);
+            }
         }
     }
 }

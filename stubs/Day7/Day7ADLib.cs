@@ -11,7 +11,6 @@ public class Day7ADLib
     static Day7ADLib instance;
     public static Day7ADLib Instance { get { return instance ?? (instance = new Day7ADLib()); } }
 
-    bool adFree;
     bool iconShown;
 
     public bool isInitSuccess { get; private set; }
@@ -24,7 +23,7 @@ public class Day7ADLib
 
     public bool isUseDay7Ad()
     {
-        return isInitSuccess && !adFree;
+        return isInitSuccess && PlayerPrefs.GetInt("StandIn.Day7.AdFree") != 1;
     }
 
     public void ShowADFront(AniType aniType)
@@ -66,7 +65,7 @@ public class Day7ADLib
     public void SetAdFree()
     {
         HideADMainIcon();
-        adFree = true;
+        PlayerPrefs.SetInt("StandIn.Day7.AdFree", 1);
     }
 
     public string GetLanguageCode(SystemLanguage language)

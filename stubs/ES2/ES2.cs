@@ -61,6 +61,18 @@ public static class ES2
         return Read<Dictionary<TKey, TValue>>(identifier);
     }
 
+    public static byte[] LoadRaw(string identifier)
+    {
+        return File.ReadAllBytes(PathOf(identifier));
+    }
+
+    public static void SaveRaw(byte[] bytes, string identifier)
+    {
+        string path = PathOf(identifier);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllBytes(path, bytes);
+    }
+
     static void Write(object value, string identifier)
     {
         string path = PathOf(identifier);
