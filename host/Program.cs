@@ -8,6 +8,7 @@ using UnityEngine;
 new GameObject("AudioController").AddComponent<AudioController>();
 new GameObject("UIFramework").AddComponent<UIFramework>();
 new GameObject("BecomeOfferwallAds").AddComponent<BecomeOfferwallAds>();
+new GameObject("CloudDataManager").AddComponent<CloudDataManager>();
 new GameObject("UIManager").AddComponent<UIManager>();
 Simulation.Run(3f);
 BCSceneManager.Instance.LogStack();
