@@ -170,7 +170,7 @@ public class UI_puCharge : MonoBehaviour
         else if (gui.name.Contains("charge"))
         {
             XMLTable.ChargeTable _item = XMLTableManager.chargeTable[gui.name.StringRemove0UptoWord("charge")];
-            if (WealthInfo.CheckWealth(_item.PriceInfo) == Enums.ErrorCode.S_OK)
+            if (WealthInfo.CheckWealth(_item.PriceInfo, true) == Enums.ErrorCode.S_OK)
             {
                 PDataBase.AddWealth(_item.ChargeInfo);
                 // chargeValue must be integer text. "n0" adds group separators by culture, e.g.
