@@ -1,9 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
+using System.Reflection.Emit;
 using FenbeNia;
 using StandIn;
 using UnityEngine;
@@ -14,10 +11,6 @@ using UnityEngine;
 // with the saved state read anew; UIManager routes to the consent or logo screen on the first frame.
 public abstract class World
 {
-    const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-    static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
-    static Dictionary<FieldInfo, object> fresh;
-
     protected World()
     {
         Simulation.Reset();
@@ -26,32 +19,22 @@ public abstract class World
         new GameObject("UIFramework").AddComponent<UIFramework>();
         new GameObject("BecomeOfferwallAds").AddComponent<BecomeOfferwallAds>();
         new GameObject("UIManager").AddComponent<UIManager>();
-        RuntimeHelpers.RunClassConstructor(typeof(PData).TypeHandle);
-        if (fresh == null)
-            fresh = new[] { typeof(PDataBase), typeof(PData) }.SelectMany(t => t.GetFields(Statics)).Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => Copy(f.GetValue(null)));
-        else
-            foreach (var pair in fresh) pair.Key.SetValue(null, Copy(pair.Value));
         Reload();
     }
 
-    // The saved state as a new process reads it: PDataBase first, then PData.
+    // The saved state as a new process reads it: the save classes' static set-up runs again, so the
+    // declared defaults come back before the save is read. It is called through a new method, since
+    // TypeInitializer.Invoke does nothing once a type is initialized.
     protected static void Reload()
     {
-        PDataBase.Init();
-        PData.Init();
-    }
-
-    // The fresh-process values of the save classes' statics, copied so a test cannot change them.
-    static object Copy(object value)
-    {
-        if (value is Array array)
+        foreach (Type t in new[] { typeof(PDataBase), typeof(PData) })
         {
-            Array copy = (Array)array.Clone();
-            if (!array.GetType().GetElementType().IsValueType && array.Rank == 1)
-                for (int i = 0; i < array.Length; i++) copy.SetValue(Copy(array.GetValue(i)), i);
-            return copy;
+            DynamicMethod dm = new DynamicMethod("Reload", null, Type.EmptyTypes, typeof(World).Module, true);
+            ILGenerator il = dm.GetILGenerator();
+            il.Emit(OpCodes.Call, t.TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            ((Action)dm.CreateDelegate(typeof(Action)))();
         }
-        return value == null || value is string || value.GetType().IsValueType || value.GetType().Assembly != typeof(PData).Assembly ? value : memberwiseClone.Invoke(value, null);
     }
 
     protected static string Top()

@@ -85,9 +85,17 @@ namespace StandIn
             Input.keyFrames[key] = Time.frameCount + 1;
         }
 
-        // Forgets the whole world without calling game code: objects, scenes, coroutines, invokes, downloads, caches, clock.
+        // Ends the world as the player quitting does (OnDisable, OnDestroy), then forgets it: objects, scenes, coroutines,
+        // invokes, downloads, caches, clock.
         public static void Reset(string firstScene = "start")
         {
+            foreach (GameObject go in GameObject.all.ToArray())
+            {
+                if (go.transform.parent == null)
+                {
+                    go.DestroyTree();
+                }
+            }
             foreach (GameObject go in GameObject.all.ToArray())
             {
                 foreach (Component c in go.components)
