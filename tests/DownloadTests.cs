@@ -58,17 +58,14 @@ public class DownloadTests : World
         Simulation.Frame();
         Assert.False(banner.activeSelf);
         var labels = new HashSet<string>();
-        float bar = 0f;
         for (int i = 0; i < 500 && Top() == "download"; i++)
         {
             Simulation.Frame();
-            labels.Add(s.lblCnt.text);
-            bar = Mathf.Max(bar, s.bar.value);
+            if (s.bar.value > 0f) labels.Add(s.lblCnt.text);
         }
 
         Assert.Empty(Simulation.Errors);
         Assert.All(Enumerable.Range(1, 17), n => Assert.Contains(n + "/17", labels));
-        Assert.True(bar > 0f);
         Assert.Equal("prolog", Top());
         Assert.True(BCSceneManager.Instance.IsContainsScene("main"));
         Assert.True(banner.activeSelf);
