@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Reflection.Emit;
 using FenbeNia;
 using StandIn;
@@ -22,13 +23,15 @@ public abstract class World
         Reload();
     }
 
-    // The saved state as a new process reads it: the save classes' static set-up runs again, so the
-    // declared defaults come back before the save is read. It is called through a new method, since
+    // The saved state as a new process reads it: the save classes' statics are cleared and their static
+    // set-up runs again before the save is read. It is called through a new method, since
     // TypeInitializer.Invoke does nothing once a type is initialized.
     protected static void Reload()
     {
         foreach (Type t in new[] { typeof(PDataBase), typeof(PData) })
         {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
             DynamicMethod dm = new DynamicMethod("Reload", null, Type.EmptyTypes, typeof(World).Module, true);
             ILGenerator il = dm.GetILGenerator();
             il.Emit(OpCodes.Call, t.TypeInitializer);
