@@ -22,11 +22,13 @@ public class BCScene : MonoBehaviour
     }
 
     /// <summary>
-    /// The back key ends the newest layer; false when no layer is open, so the screen itself pops.
+    /// The back key ends the newest layer still open; false when none is, so the screen itself pops.
+    /// A layer closed without EndLayer (UIManager.ClosePu only hides it) is dropped here and joins
+    /// again from its OnEnable.
     /// </summary>
     public bool OnBackKey()
     {
-        layers.RemoveAll(l => l == null);
+        layers.RemoveAll(l => l == null || !l.gameObject.activeInHierarchy);
         if (layers.Count == 0) return false;
         BCLayer top = layers[layers.Count - 1];
         if (top.backKeyEnable) top.EndLayer();
