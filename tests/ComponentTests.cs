@@ -56,7 +56,7 @@ public class ComponentTests : ScreenWorld
     }
 
     [Fact]
-    public void PanelsResetWhatTheyShowEachTimeTheyOpen()
+    public void PanelsResetWhatTheyShowAndAdOnlyContentsHideWithoutAds()
     {
         var panels = new (MonoBehaviour, int, int)[]
         {
@@ -77,17 +77,12 @@ public class ComponentTests : ScreenWorld
             Assert.False(list.transform.GetChild(on + 1).gameObject.activeSelf);
             Assert.Equal(on * 100f, list.transform.GetChild(on).localPosition.x);
         }
-    }
 
-    [Fact]
-    public void ContentsForTheAdLibraryHideWhenItIsOff()
-    {
         IOSContentsController shown = Add<IOSContentsController>("shown");
         Simulation.Frame();
         Day7ADLib.Instance.SetAdFree();
         IOSContentsController hidden = Add<IOSContentsController>("hidden");
         Simulation.Frame();
-
         Assert.True(shown.gameObject.activeSelf);
         Assert.False(hidden.gameObject.activeSelf);
     }

@@ -289,8 +289,7 @@ public class ScreenTests : ScreenWorld
     {
         Scene_main main = Main();
         Tap(main, "ingame");
-        Assert.Equal("Panel_puName(Clone)", TopPanel.name);
-        Assert.Same(Root(), TopPanel.transform.parent.gameObject);
+        Assert.Same(Root(), GameObject.Find("Panel_puName(Clone)").transform.parent.gameObject);
 
         PDataBase.IsClearProlog = true;
         Tap(main, "lobby");

@@ -11,7 +11,9 @@ public class Day7ADLib
     static Day7ADLib instance;
     public static Day7ADLib Instance { get { return instance ?? (instance = new Day7ADLib()); } }
 
-    bool adFree;
+    // Kept on the device like the library's own setting, so it lasts across starts of the game.
+    const string AdFreeKey = "StandIn.Day7ADLib.AdFree";
+    bool adFree { get { return PlayerPrefs.GetInt(AdFreeKey, 0) == 1; } }
     bool iconShown;
 
     public bool isInitSuccess { get; private set; }
@@ -66,7 +68,8 @@ public class Day7ADLib
     public void SetAdFree()
     {
         HideADMainIcon();
-        adFree = true;
+        PlayerPrefs.SetInt(AdFreeKey, 1);
+        PlayerPrefs.Save();
     }
 
     public string GetLanguageCode(SystemLanguage language)
