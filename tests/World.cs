@@ -15,6 +15,7 @@ public abstract class World
     protected World()
     {
         Simulation.Reset();
+        RestartGame();
         Simulation.DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         new GameObject("AudioController").AddComponent<AudioController>();
         new GameObject("UIFramework").AddComponent<UIFramework>();
@@ -24,20 +25,33 @@ public abstract class World
     }
 
     // The saved state as a new process reads it: the save classes' statics are cleared and their static
-    // set-up runs again before the save is read. It is called through a new method, since
-    // TypeInitializer.Invoke does nothing once a type is initialized.
+    // set-up runs again before the save is read.
     protected static void Reload()
     {
-        foreach (Type t in new[] { typeof(PDataBase), typeof(PData) })
-        {
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
-            DynamicMethod dm = new DynamicMethod("Reload", null, Type.EmptyTypes, typeof(World).Module, true);
-            ILGenerator il = dm.GetILGenerator();
-            il.Emit(OpCodes.Call, t.TypeInitializer);
-            il.Emit(OpCodes.Ret);
-            ((Action)dm.CreateDelegate(typeof(Action)))();
-        }
+        Restart(typeof(PDataBase));
+        Restart(typeof(PData));
+    }
+
+    // Every other class of the game as a new process finds it; the tables stay loaded.
+    static void RestartGame()
+    {
+        foreach (Type t in typeof(PData).Assembly.GetTypes())
+            if (!t.ContainsGenericParameters && t != typeof(PDataBase) && t != typeof(PData) && t != typeof(XMLTableManager))
+                Restart(t);
+    }
+
+    // Clears a class's statics and runs its static set-up again, through a new method, since
+    // TypeInitializer.Invoke does nothing once a type is initialized.
+    static void Restart(Type t)
+    {
+        foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
+        if (t.TypeInitializer == null) return;
+        DynamicMethod dm = new DynamicMethod("Restart", null, Type.EmptyTypes, typeof(World).Module, true);
+        ILGenerator il = dm.GetILGenerator();
+        il.Emit(OpCodes.Call, t.TypeInitializer);
+        il.Emit(OpCodes.Ret);
+        ((Action)dm.CreateDelegate(typeof(Action)))();
     }
 
     protected static string Top()
