@@ -151,7 +151,7 @@ public class StoryListTests : StoryWorld
         Assert.Null(GameObject.Find("skip"));
         Tap(story, "closeCover", 3f);
         Assert.Equal(line, story.lblLine.text);
-        for (int i = 0; i < 4; i++) Tap(story, "next", 3f);
+        for (int i = 0; i < 3 + ending; i++) Tap(story, "next", 3f);
         if (ending == 1) Tap(story, "closeIllust");
         Assert.Equal("main", Top());
         Push(UIManager.Scene.album);
