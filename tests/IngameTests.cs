@@ -142,7 +142,7 @@ public class IngameTests : World, IDisposable
         for (int i = 0; i < times; i++)
         {
             Build.Click(g, Touch);
-            UnityEngine.Object.DestroyImmediate(Touch.transform.GetChild(0).gameObject);
+            if (Touch.transform.childCount > 0) UnityEngine.Object.DestroyImmediate(Touch.transform.GetChild(0).gameObject);
         }
     }
 
@@ -257,6 +257,20 @@ public class IngameTests : World, IDisposable
         it.label = Build.Kids<UILabel>("lbl", it, 4);
         it.goPrice = Build.Go("price", it);
         return it;
+    }
+
+    // The tutorial panel that Scene_ingame adds while the first tutorial is not cleared.
+    static void TutorialPrefab()
+    {
+        GameObject p = Resources.Load<GameObject>("prefab/Panel_Tutorial");
+        var t = p.AddComponent<UI_Tutorial>();
+        t.puTutorial_sp = new Sprite[1];
+        t.puTutorial_go = Build.Go("ment", p);
+        t.puTutorial_sp2d = Build.Add<UI2DSprite>("chr", t.puTutorial_go);
+        t.puTutorial_lbl = Build.Add<UILabel>("lbl", t.puTutorial_go);
+        t.trStepParent = Build.Go("arrows", p).transform;
+        foreach (TutorialTable row in XMLTableManager.Load<TutorialTable>().Where(r => r.type > 0))
+            Build.Go("arrow", t.trStepParent).SetActive(false);
     }
 
     static string Toast(Scene_ingame g) => g.puToast.GetComponent<UILabel>().text;
@@ -388,6 +402,174 @@ public class IngameTests : World, IDisposable
         Build.Press(g, "lobbyDirect");
         Assert.Equal("lobby", Top());
         Assert.Equal(0, Scene_lobby.directIdx);
+        Assert.Empty(Simulation.Errors);
+    }
+
+    [Fact]
+    public void ASpecialItemIsBoughtWithCandyAndItsTimerDoublesTapsAndIsSaved()
+    {
+        PDataBase.ClearTutorial(1);
+        Scene_ingame g = Ingame();
+        SpecialItemTable item = XMLTableManager.specialItemTable[7];
+        GameObject row = Build.Go("7", g);
+        Build.Press(g, "puBuyItem", row);
+        Assert.Equal(Localization.Get("text34"), Popup());
+        Assert.False(Shown("Panel_puBuyItem"));
+
+        PDataBase.AddWealth((ulong)item.Price, WealthInfo.Type.cash);
+        Build.Press(g, "puBuyItem", row);
+        Assert.Equal("item_s_4", UI_PuBuyItem.Instance.sp[1].spriteName);
+        Build.Press(g, "buyItem");
+        Assert.Equal(0UL, PDataBase.wealth[1].Value);
+        Assert.False(Shown("Panel_puBuyItem"));
+        Assert.Equal("00:30:00", g.lblTimer[1].text);
+        int before = PData.BallBP;
+        Tap(g);
+        Assert.Equal(before + 2 * PData.GetBP, PData.BallBP);
+
+        Simulation.Run(6f);
+        Assert.InRange(PData.SpecialItemTimer[1], item.Value[0] - 10, item.Value[0] - 5);
+        Assert.StartsWith("00:29:5", g.lblTimer[1].text);
+        Build.Fresh();
+        Assert.InRange(PData.SpecialItemTimer[1], item.Value[0] - 10, item.Value[0] - 5);
+        Assert.Empty(Simulation.Errors);
+    }
+
+    [Fact]
+    public void TheShelvesShowBrewedLevelsAndDrinkOneWithoutAStory()
+    {
+        PDataBase.ClearTutorial(1);
+        PData.potion[4].Upgrade();
+        PData.potion[4].Upgrade();
+        Scene_ingame g = Ingame();
+        Build.Press(g, "shelves");
+        Assert.True(Shown("Panel_puShelves"));
+        Assert.True(g.puShelves_spLock[0].activeSelf);
+
+        GameObject tab = Build.Go("tab1", g, typeof(UIToggle));
+        tab.GetComponent<UIToggle>().group = 4;
+        Build.Click(g, tab);
+        Assert.Equal(XMLTableManager.potionTable[4].name, g.puShelves_lblName[0].text);
+        Assert.Equal(new[] { false, false, true }, g.puShelves_spLock.Take(3).Select(x => x.activeSelf));
+        Assert.False(g.puShelves_btn[2].GetComponent<BoxCollider>().enabled);
+
+        Build.Press(g, "puPotion", g.puShelves_btn[1]);
+        Assert.Equal("LV.2", GameObject.Find("puPotion_lblLv").GetComponent<UILabel>().text);
+        Build.Press(g, "drink");
+        Assert.Equal((4, 2), (PData.CurPotion, PData.CurPotionLv));
+        Assert.False(Shown("Panel_puShelves"));
+        Simulation.Run(5.1f);
+        Assert.Equal(XMLTableManager.girlPartsTable[4].face, g.player.sp[7].spriteName);
+        Assert.False(Shown("Panel_puStory"));
+        Assert.Empty(Simulation.Errors);
+    }
+
+    [Fact]
+    public void TheTenthTapStartsAFeverThatTimesTapsByFiveUntilItsTimerEnds()
+    {
+        PDataBase.ClearTutorial(0);
+        Scene_ingame g = Ingame();
+        Tap(g, 9);
+        Assert.False(g.goFeverBg.activeSelf);
+        Tap(g);
+        Assert.True(g.goFeverBg.activeSelf);
+        Build.Press(g, "ball");
+        Tap(g);
+        Assert.Equal(5 * PData.GetBP, PData.BallBP);
+
+        Simulation.Run(4.5f);
+        GameObject time = g.lblFeverTime.transform.parent.gameObject;
+        Assert.True(time.activeSelf);
+        Assert.Matches(@"^[34]:\d\d$", g.lblFeverTime.text);
+        Simulation.Run(PData.FeverTime);
+        Assert.False(time.activeSelf);
+        Simulation.Run(1f);
+        Assert.False(g.goFeverBg.activeSelf);
+        Assert.Empty(Simulation.Errors);
+    }
+
+    [Fact]
+    public void AphroditeComesOnTapCountsPaysFiftyTapsWhenCaughtAndEndsByItsTimer()
+    {
+        PDataBase.ClearTutorial(1);
+        SetRow(4, "100");
+        Scene_ingame g = Ingame();
+        Tap(g, Constants.eventCnt[0]);
+        Simulation.Frame();
+        Assert.True(g.goAphrodite.activeSelf);
+        Build.Press(g, "ball");
+        Build.Press(g, "aphrodite");
+        Simulation.Run(4.1f);
+        Assert.False(g.goAphrodite.activeSelf);
+        int pay = 50 * PData.GetBP;
+        Assert.Equal(string.Format(StringTable.GetMent(Enums.StringTableType.toastAphrodite), pay), Toast(g));
+        Assert.InRange(PData.BallBP, pay, pay + PData.cat.GetBP);
+
+        Tap(g, 100 - Constants.eventCnt[0]);
+        Simulation.Frame();
+        Assert.True(g.goAphrodite.activeSelf);
+        Simulation.Run(Constants.aphroditeTimer + 1f);
+        Build.Press(g, "ball");
+        Build.Press(g, "aphrodite");
+        Simulation.Run(4.1f);
+        Assert.InRange(PData.BallBP, 0, PData.cat.GetBP);
+        Assert.Empty(Simulation.Errors);
+    }
+
+    [Fact]
+    public void TheTutorialStepsItsRowsRefusesOtherButtonsAndCanBeSkipped()
+    {
+        TutorialPrefab();
+        Scene_ingame g = Ingame();
+        Simulation.Frame();
+        var t = UnityEngine.Object.FindObjectOfType<UI_Tutorial>();
+        TutorialTable[] rows = XMLTableManager.tutorialTable;
+        Transform arrows = t.trStepParent;
+        Assert.Equal(rows[0].ment_delay, t.puTutorial_lbl.text);
+        Tap(g);
+        Assert.Equal(0, PData.BallBP);
+
+        Build.Press(t, "nextTutorial");
+        Build.Press(t, "nextTutorial");
+        Assert.True(arrows.GetChild(0).gameObject.activeSelf);
+        Assert.False(t.puTutorial_go.activeSelf);
+        Tap(g);
+        Assert.Equal(PData.GetBP, PData.BallBP);
+        Assert.False(arrows.GetChild(0).gameObject.activeSelf || arrows.GetChild(1).gameObject.activeSelf);
+        Simulation.Run(float.Parse(rows[2].ment_delay));
+        Assert.True(arrows.GetChild(1).gameObject.activeSelf);
+        Build.Press(g, "ball");
+        Assert.Equal(PData.GetBP, PData.BallBP);
+
+        Assert.False(g.sv[0].enabled);
+        Build.Press(t, "skipTutorial");
+        Assert.True(g.sv[0].enabled && GameObject.Find("showhide").GetComponent<BoxCollider>().enabled);
+        Assert.True(PDataBase.isClearTutorial[0]);
+        Build.Press(g, "ball");
+        Assert.Equal(0, PData.BallBP);
+        Assert.Empty(Simulation.Errors);
+    }
+
+    [Fact]
+    public void WalkingTheTutorialToItsLastRowClearsIt()
+    {
+        TutorialPrefab();
+        Scene_ingame g = Ingame();
+        Simulation.Frame();
+        var t = UnityEngine.Object.FindObjectOfType<UI_Tutorial>();
+        while (UI_Tutorial.idx < XMLTableManager.tutorialTable.Length - 1)
+        {
+            Build.Press(t, "nextTutorial");
+            Simulation.Run(UI_Tutorial.idx == 55 ? 4.6f : UI_Tutorial.idx == 28 ? 1.1f : 0.6f);
+        }
+        Assert.True(t.trStepParent.GetChild(t.trStepParent.childCount - 1).gameObject.activeSelf);
+        Assert.True(g.tgTabMain[4].value);
+        Assert.True(PData.BallBP > 0);
+        Assert.False(PDataBase.isClearTutorial[0]);
+
+        Build.Press(t, "nextTutorial");
+        Assert.True(PDataBase.isClearTutorial[0]);
+        Assert.False(UIManager.Instance.isTutorials);
         Assert.Empty(Simulation.Errors);
     }
 }
