@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection.Emit;
 using FenbeNia;
@@ -24,6 +25,15 @@ static class Build
             il.Emit(OpCodes.Ret);
             ((Action)dm.CreateDelegate(typeof(Action)))();
         }
+    }
+
+    // Leaves the declared defaults of an empty save to the next test, which World cannot reload
+    // either, with the server's answer to the time that the save's Init asks for.
+    public static void Leave()
+    {
+        Simulation.DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Fresh();
+        for (int i = 0; i < 100 && PDataBase.serverTime == DateTime.MinValue; i++) Simulation.Frame();
     }
 
     public static GameObject Go(string name, object parent, params Type[] types)
@@ -55,7 +65,7 @@ static class Build
     // The scene on the stack, with an inactive holder for its widgets; Open wakes them once wired.
     public static Transform Screen(UIManager.Scene scene)
     {
-        new GameObject("UIManager").AddComponent<UIManager>();
+        _ = UIManager.Instance;
         Simulation.Frame();
         UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_REPLACE, scene);
         GameObject ui = Go("ui", BCSceneManager.Instance.CurrentScene().scene.transform);
@@ -132,6 +142,7 @@ public class IngameTests : World, IDisposable
     public void Dispose()
     {
         foreach (var (row, value) in changed) row.value = value;
+        Build.Leave();
     }
 
     static GameObject Touch => GameObject.Find("touch");

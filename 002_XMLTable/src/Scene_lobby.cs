@@ -476,7 +476,7 @@ public class Scene_lobby : MonoBehaviour
 			// dressTable is indexed as style * 4 + owned count, i.e. the next level, relying on
 			// four rows per style in order.
 			DressTable dressTable = XMLTableManager.dressTable[lastBtnIdx * 4 + PData.DressLv[lastBtnIdx]];
-			if (WealthInfo.CheckWealth(dressTable.PriceInfo) == ErrorCode.S_OK)
+			if (WealthInfo.CheckWealth(dressTable.PriceInfo, true) == ErrorCode.S_OK)
 			{
 				PData.BuyDress(lastBtnIdx);
 				// DressLv has just grown by one, so subtracting 1 wears the newly bought level.
@@ -526,7 +526,7 @@ public class Scene_lobby : MonoBehaviour
 				price += table.SP;
 			}
 
-			if (WealthInfo.CheckWealth(dressTable.SalePriceInfo) == ErrorCode.S_OK)
+			if (WealthInfo.CheckWealth(dressTable.SalePriceInfo, true) == ErrorCode.S_OK)
 			{
 				PData.BuyAllDress(lastBtnIdx);
 				// Index 3 is level 4, the top dress of the style.
@@ -725,10 +725,10 @@ public class Scene_lobby : MonoBehaviour
 
 		else if (gui.name.Contains("sDress"))
 		{
-			// "sDress0" wears the special dress, "sDress1" takes it off, matching the names set in
-			// UpdateSDress.
+			// "sDress0" takes the special dress off, "sDress1" wears it: UpdateSDress names the
+			// button for its action, as the other dress buttons are.
 			int idx = Prisalin.StringRemove0UptoWord(gui.name, "sDress");
-			UpdateSDress(idx == 0 ? true : false);
+			UpdateSDress(idx == 1 ? true : false);
 			UIManager.PlayDressSoundParticle(particleDress);
 		}
 	}

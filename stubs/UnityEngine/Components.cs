@@ -86,11 +86,16 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
     }
 
-    // Every state lasts one second of simulated time, counted from Play or from when the Animator was added.
+    // Every state lasts one second of simulated time, counted from Play or from when the Animator's object became active.
     public class Animator : Behaviour
     {
         const float StateLength = 1f;
         float stateStart = Time.time;
+
+        internal override void BecameLive()
+        {
+            stateStart = Time.time;
+        }
 
         public void Play(string stateName)
         {
