@@ -113,7 +113,11 @@ public class IngameTests : World, IDisposable
 {
     readonly List<(ShopUpgradeTable, string)> rows = new List<(ShopUpgradeTable, string)>();
 
-    public IngameTests() => Fresh();
+    public IngameTests()
+    {
+        Fresh();
+        UI_Tutorial.idx = -1;
+    }
 
     public void Dispose()
     {
