@@ -9,13 +9,12 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The world of the service jobs: the first scene also holds the CloudDataManager (as the start makes it).
+// The world of the service jobs: every rewarded video is watched to its end unless a test says otherwise.
 public abstract class ServiceWorld : World
 {
     protected ServiceWorld()
     {
         RewardBasedVideoAd.WatchToEnd = true;
-        new GameObject("CloudDataManager").AddComponent<CloudDataManager>();
     }
 
     protected static UIManager UI => UIManager.Instance;

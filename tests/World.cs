@@ -20,6 +20,7 @@ public abstract class World
         new GameObject("AudioController").AddComponent<AudioController>();
         new GameObject("UIFramework").AddComponent<UIFramework>();
         new GameObject("BecomeOfferwallAds").AddComponent<BecomeOfferwallAds>();
+        new GameObject("CloudDataManager").AddComponent<CloudDataManager>();
         new GameObject("UIManager").AddComponent<UIManager>();
         Reload();
     }
