@@ -121,7 +121,7 @@ public class IngameTests : World, IDisposable
         }
     }
 
-    static Scene_ingame Ingame(Action<Transform> more = null)
+    internal static Scene_ingame Ingame(Action<Transform> more = null)
     {
         Transform ui = Stage(UIManager.Scene.ingame);
         var g = ui.gameObject.AddComponent<Scene_ingame>();
