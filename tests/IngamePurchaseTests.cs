@@ -20,7 +20,6 @@ public class IngamePurchaseTests : World, IDisposable
 
     public void Dispose() => Empty(Errors);
 
-    static void TapUI(string button) => UIManager.Instance.SendMessage("OnClick", new GameObject(button));
     static string Toast(Scene_ingame g) => g.puToast.GetComponent<UILabel>().text;
 
     // A shop package button; UI_Package switches its face (child 0) off once the package is owned.
@@ -46,7 +45,7 @@ public class IngamePurchaseTests : World, IDisposable
         string toast = Toast(g);
         int dress = PData.CurDress;
 
-        TapUI("IAB" + (int)Enum.Parse<Enums.ANDROID_SKU>(sku));
+        Tap(UIManager.Instance, "IAB" + (int)Enum.Parse<Enums.ANDROID_SKU>(sku));
         Day7InappManager.StandInApprove(sku, 4400, 9.99);
         Equal(toastRow < 0 ? toast : XMLTableManager.specialItemTable[toastRow].puMent, Toast(g));
         Equal(Enumerable.Range(0, 4).Select(i => i != pkg), g.pkg.Select(p => p.transform.GetChild(0).GetComponent<BoxCollider>().enabled));
@@ -59,14 +58,14 @@ public class IngamePurchaseTests : World, IDisposable
     {
         Scene_ingame g = IngameTests.Ingame();
         UIManager.OpenPu("Panel_feverAD");
-        TapUI("videoAD_1");
+        Tap(UIManager.Instance, "videoAD_1");
         Run(1f);
         True(g.goFeverBg.activeSelf && !Shown("Panel_feverAD"));
 
-        TapUI("videoAD_5");
+        Tap(UIManager.Instance, "videoAD_5");
         Run(1f);
         Equal((XMLTableManager.specialItemTable[5].puMent, "00:03:00", "btn_p0_6_lock"), (Toast(g), g.lblTimer[0].text, g.spTimer[2].spriteName));
-        TapUI("videoAD_6");
+        Tap(UIManager.Instance, "videoAD_6");
         Run(1f);
         Equal((XMLTableManager.specialItemTable[6].puMent, "00:03:00", "btn_p0_6_lock"), (Toast(g), g.lblTimer[1].text, g.spTimer[3].spriteName));
         Equal(new[] { 180, 180, 180, 180 }, PData.SpecialItemTimer);

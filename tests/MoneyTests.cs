@@ -21,11 +21,6 @@ public abstract class ServiceWorld : World
     protected static ulong BP => PDataBase.wealth[0].Value;
     protected static ulong Cash => PDataBase.wealth[1].Value;
 
-    protected static void Tap(Component handler, string button)
-    {
-        handler.SendMessage("OnClick", new GameObject(button));
-    }
-
     // The children along a path of child indices, made where missing; returns the last one.
     protected static GameObject Grow(GameObject go, params int[] path)
     {

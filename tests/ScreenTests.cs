@@ -38,7 +38,6 @@ public abstract class ScreenWorld : World, IDisposable
         return c;
     }
 
-    protected static void Tap(Component target, string button) => target.SendMessage("OnClick", new GameObject(button));
 
     protected static void Back()
     {

@@ -55,6 +55,12 @@ public abstract class World
         ((Action)dm.CreateDelegate(typeof(Action)))();
     }
 
+    // A tap on the button named so, as NGUI sends it to the handler's object.
+    protected static void Tap(Component handler, string button)
+    {
+        handler.SendMessage("OnClick", new GameObject(button));
+    }
+
     protected static string Top()
     {
         return BCSceneManager.Instance.CurrentScene().name;
