@@ -145,13 +145,19 @@ public class LobbyTests : World, System.IDisposable
         Equal(((int)Enums.ItemState.wearing, "offBoy"), (PData.boy[1].dressState, btn.name));
     }
 
-    [Fact]
-    public void TheSpecialDressComesWithItsPackageAndIsTakenOffAndWornAgain()
+    [Theory]
+    [InlineData("IAB90")]
+    [InlineData("restore")]
+    public void TheSpecialDressComesWithItsPackageAndIsTakenOffAndWornAgain(string button)
     {
         Scene_lobby l = Lobby();
-        UIManager.Instance.OnClick(new GameObject("IAB90"));
+        UIManager.Instance.OnClick(new GameObject(button));
+        // The store answers only what the button asked for; the package is given once.
         Day7InappManager.StandInApprove("rental_glo_package_witch", 0, 0);
+        Day7InappManager.StandInApproveRestore("rental_glo_package_witch");
+        Day7InappManager.StandInApproveRestore("rental_glo_package_witch");
         True(PData.SDress);
+        Equal(15000UL, PDataBase.wealth[1].Value);
         Equal(16, PData.CurDress);
         True(Shown("Panel_snsShare") && l.playerSNS.gameObject.activeSelf);
         GameObject btn = l.goSDressBtn;

@@ -400,7 +400,7 @@ public class UIManager : UIManagerBase<UIManager>
 
     void ResotrePurchase(string product_id)
     {
-        if ("rental_gglo_package_witch".Equals(product_id))
+        if ("rental_glo_package_witch".Equals(product_id))
         {
             if (!PDataBase.buyPkg[0])
             {
