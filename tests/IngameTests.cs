@@ -265,6 +265,10 @@ public class IngameTests : World, IDisposable
         Click(g, Up(it[1]));
         Equal(bank, PDataBase.wealth[0].Value);
         Equal("0 / " + PData.cat.MaxBP, g.lblBallBP.text);
+        PData.BallBP = int.Parse(it[0].tbl.priceValue);
+        bank = PDataBase.wealth[0].Value;
+        Click(g, Up(it[0]));
+        Equal((bank, 0, 2), (PDataBase.wealth[0].Value, PData.BallBP, PData.BoosterLv[0]));
 
         Click(g, g.tgTabMain[3].gameObject);
         Click(g, Up(it[2]));

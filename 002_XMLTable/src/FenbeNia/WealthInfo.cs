@@ -139,7 +139,7 @@ namespace FenbeNia
                     }
                     else
                     {
-                        PData.BallBP -= (int)value;
+                        PData.BallBP -= (int)targetWI.Value;
                     }
 
                     // The in-game scene is optional; its BP display is refreshed only when it is
