@@ -385,7 +385,6 @@ public class ScreenTests : ScreenWorld
         Assert.Equal(Constants.mainBGM, AudioController.GetCurrentMusic().audioID);
         Tap(Manager, "toggleOn");
         Assert.False(AudioController.IsMusicEnabled());
-        Assert.Null(AudioController.GetCurrentMusic());
         Tap(Manager, "toggleOff");
         Assert.True(AudioController.IsMusicEnabled());
     }

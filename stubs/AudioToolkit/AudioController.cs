@@ -101,8 +101,10 @@ public class AudioController : ClockStone.SingletonMonoBehaviour<AudioController
             return;
         c.musicEnabled = enable;
         Debug.Log("Audio: music " + (enable ? "on" : "off"));
-        if (!enable)
-            StopMusic(0f);
+        if (enable)
+            UnpauseMusic(0f);
+        else
+            PauseMusic(0f);
     }
 
     public static bool IsMusicEnabled()
