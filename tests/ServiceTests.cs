@@ -22,9 +22,7 @@ public class ServiceTests : ServiceWorld
     // The same account on another phone: an empty save, and the cloud copy kept by the service.
     static void OtherPhone()
     {
-        string copy = Path.Combine(Simulation.DataPath, "cloud_save.txt");
         Simulation.DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-        File.Copy(copy, Path.Combine(Simulation.DataPath, "cloud_save.txt"));
         Reload();
     }
 

@@ -16,7 +16,9 @@ public abstract class World
     {
         Simulation.Reset();
         RestartGame();
-        Simulation.DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Simulation.DataPath = Path.Combine(folder, "phone");
+        CloudSaveManager.Folder = Path.Combine(folder, "cloud");
         new GameObject("AudioController").AddComponent<AudioController>();
         new GameObject("UIFramework").AddComponent<UIFramework>();
         new GameObject("BecomeOfferwallAds").AddComponent<BecomeOfferwallAds>();

@@ -7,7 +7,21 @@ public class CloudSaveManager : MonoBehaviour
 {
     const string LoginKey = "StandIn.CloudSave.Login";
 
-    static string CopyPath { get { return Path.Combine(Application.persistentDataPath, "cloud_save.txt"); } }
+    static string folder;
+
+    // Stand-in only: the cloud's own folder, outside the device's save folder: GAME_CLOUD_PATH, else GameCloud
+    // beside the default save folder.
+    public static string Folder
+    {
+        get
+        {
+            string path = folder ?? Environment.GetEnvironmentVariable("GAME_CLOUD_PATH");
+            return string.IsNullOrEmpty(path) ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GameCloud") : path;
+        }
+        set { folder = value; }
+    }
+
+    static string CopyPath { get { return Path.Combine(Folder, "cloud_save.txt"); } }
 
     // Called after each sign-in with the cloud copy found for the account, or null when there is none.
     public Action<string> OnLogin;
@@ -45,7 +59,7 @@ public class CloudSaveManager : MonoBehaviour
             Debug.Log("[Cloud] upload refused: not signed in");
             return;
         }
-        Directory.CreateDirectory(Application.persistentDataPath);
+        Directory.CreateDirectory(Folder);
         File.WriteAllText(CopyPath, data ?? "");
     }
 
