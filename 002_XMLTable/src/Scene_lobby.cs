@@ -315,7 +315,7 @@ public class Scene_lobby : MonoBehaviour
 		else
 		{
 			// Panels and sharing assume boy index lastBtnIdx lines up with the SNSShareList
-			// entries starting at bDress_seolyun.
+			// entries starting at bDress_0.
 			boySNS.SetBoy(lastBtnIdx, false);
             
             // A boy dress already shared shows a thank-you text instead of another share offer.
@@ -490,7 +490,7 @@ public class Scene_lobby : MonoBehaviour
 				UIManager.ClosePu();
 
 				OpenSnsShare(true);
-				// Share slots run pDress_kanna1 onward, four per style, in the same order as
+				// Share slots run pDress_0_0 onward, four per style, in the same order as
 				// CurDress.
 				UIManager.snsShareInfo.idx = SNSShareList.pDress_0_0 + (lastBtnIdx * 4 + dressTable.lv - 1);
 				string name = Localization.Get(((StyleTypeKor)dressTable.style).ToString());

@@ -513,7 +513,7 @@ public class Scene_story : DialogManager {
 
 		switch (storyType) {
 			case Enums.StoryType.dateS :
-				// Share entries run from boy0_0: normal dates at chrIdx * 2 + 0 or 1, special
+				// Share entries run from nDate_0_0: normal dates at chrIdx * 2 + 0 or 1, special
 				// dates at 8 + chrIdx, endings at 12 + chrIdx * 2 + (0 for typeIdx 16, else 1).
 				UIManager.snsShareInfo = new SNSShareInfo(Enums.SNSShareList.nDate_0_0 + 8 + (int)chrIdx, UIManager.LoadAsset<Texture2D>(string.Empty, XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSimg), XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSment);
 				break;

@@ -151,7 +151,7 @@ public class UI_ShopPotionItem : MonoBehaviour
         {
             if (sprite[1].GetComponent<BoxCollider>().enabled)
             {
-                // The glow shows only when the next level's price fits within the BallBP wallet
+                // The glow shows only when the next level's price fits within the stored BP
                 // plus PData.BallBP. A max-level button never glows.
                 if (sprite[1].GetComponent<UIButton>().normalSprite != "btn_p4_7" && (ulong)tbl.PriceValue[lv - 1] <= (ulong)((long)PDataBase.wealth[(int)WealthInfo.Type.BP].Value + PData.BallBP))
                 {

@@ -73,7 +73,7 @@ public class UI_ShopUpgradeItem : MonoBehaviour
         // The btnAni child may be absent, so the glow is set only when it is found.
         if (ani)
         {
-            // Accessories are priced in Gold alone. Other types compare against the BallBP wallet
+            // Accessories are priced in cash alone. Other types compare against the stored BP
             // plus PData.BallBP. priceValue must parse as an unsigned integer.
             ani.gameObject.SetActive(ulong.Parse(tbl.priceValue) <= (ulong)(mainType == Enums.UpgradeMainType.accessory ? PDataBase.wealth[(int)FenbeNia.WealthInfo.Type.cash].Value : (ulong)((long)PDataBase.wealth[(int)FenbeNia.WealthInfo.Type.BP].Value + PData.BallBP)));
         }

@@ -104,7 +104,7 @@ namespace GameData
 
         public void SetDress(bool dress)
         {
-            // true sets the active state and false sets equipped, whatever the names suggest.
+            // true puts the dress on (wearing); false takes it off (wearable).
             dressState = dress ? (int)Enums.ItemState.wearing : (int)Enums.ItemState.wearable;
             PData.SaveBoy();
         }
