@@ -12,7 +12,7 @@ public class Enums : MonoBehaviour
     }
     public enum StyleType
     {
-        cute, pure, sexy, smart
+        cute, pure, sexy, smart, MAX
     }
     public enum RealtyType
     {

@@ -107,7 +107,7 @@ public class Scene_lobby : MonoBehaviour
 
 	public void InitTab0()
 	{
-		for (int i = 0; i < Enum.GetValues(typeof(StyleType)).Length; i++)
+		for (int i = 0; i < (int)StyleType.MAX; i++)
 		{
 			// Each label's GameObject name holds the dress level the tab shows (1 to 4), not a
 			// display string. A style with level L owned shows L+1 as the next to buy, capped at 4
@@ -119,7 +119,7 @@ public class Scene_lobby : MonoBehaviour
 
 	void UpdateAllTab0Item()
 	{
-		for (int i = 0; i < Enum.GetValues(typeof(StyleType)).Length; i++)
+		for (int i = 0; i < (int)StyleType.MAX; i++)
 		{
 			UpdateTab0Item(i);
 		}
@@ -341,7 +341,7 @@ public class Scene_lobby : MonoBehaviour
 	{
 		if (idx == -1)
 		{
-			for (int i = 0; i < Enum.GetValues(typeof(StyleType)).Length; i++)
+			for (int i = 0; i < (int)StyleType.MAX; i++)
 			{
 				UpdateSlider(i);
 			}
@@ -622,7 +622,7 @@ public class Scene_lobby : MonoBehaviour
 			trLagPos.localPosition = Vector2.zero;
 
 			GameObject go = UIManager.OpenPu("Panel_puFavor", "popup_glass");
-			for (int i = 0; i < Enum.GetValues(typeof(StyleType)).Length; i++)
+			for (int i = 0; i < (int)StyleType.MAX; i++)
 			{
 				// Affection is scaled against the last ending threshold, so reaching
 				// endingPoint[2] fills the slider.
