@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class BecomeAdPlugin : MonoBehaviour
 {
-    public static readonly string DOMAIN_7DAY = "7day";
+    public static readonly string DOMAIN_7DAY = "publisher";
 
     public void initAd(string domain, SystemLanguage language)
     {

@@ -23,7 +23,7 @@ public class Day7ADLib
 
     public bool isUseDay7Ad()
     {
-        return isInitSuccess && PlayerPrefs.GetInt("StandIn.Day7.AdFree") != 1;
+        return isInitSuccess && PlayerPrefs.GetInt("StandIn.AdFree") != 1;
     }
 
     public void ShowADFront(AniType aniType)
@@ -65,7 +65,7 @@ public class Day7ADLib
     public void SetAdFree()
     {
         HideADMainIcon();
-        PlayerPrefs.SetInt("StandIn.Day7.AdFree", 1);
+        PlayerPrefs.SetInt("StandIn.AdFree", 1);
     }
 
     public string GetLanguageCode(SystemLanguage language)
