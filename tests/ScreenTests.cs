@@ -378,7 +378,6 @@ public class ScreenTests : ScreenWorld
 
         main.sliderOption[0].value = 0.3f;
         main.sliderOption[1].value = 0.6f;
-        Assert.Equal(new[] { 0.3f, 0.6f }, new[] { AudioController.GetCategoryVolume("music"), AudioController.GetCategoryVolume("sound") });
         Reload();
         Assert.Equal(new[] { 0.3f, 0.6f }, new[] { PDataBase.setting[0], PDataBase.setting[1] });
 

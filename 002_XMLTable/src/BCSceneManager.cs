@@ -22,7 +22,6 @@ public class BCSceneManager : Singleton<BCSceneManager>
     {
         public string name;
         public GameObject scene;
-        public Dictionary<string, object> datas;
     }
 
     public event Action<string> SceneChageStart;
@@ -86,19 +85,19 @@ public class BCSceneManager : Singleton<BCSceneManager>
         switch (action)
         {
             case ACTION.ACTION_PUSH:
-                Push(sceneName, datas);
+                Push(sceneName);
                 break;
             case ACTION.ACTION_POP:
                 Pop();
                 break;
             case ACTION.ACTION_REPLACE:
                 Pop();
-                Push(sceneName, datas);
+                Push(sceneName);
                 break;
             case ACTION.ACTION_INSERT:
                 while (SceneCount() > 0 && CurrentScene().name != oldSceneName) Pop();
-                if (SceneCount() == 0) Push(oldSceneName, null);
-                Push(sceneName, datas);
+                if (SceneCount() == 0) Push(oldSceneName);
+                Push(sceneName);
                 break;
             case ACTION.ACTION_POPFORNAME:
                 while (SceneCount() > 1 && CurrentScene().name != sceneName) Pop();
@@ -109,13 +108,13 @@ public class BCSceneManager : Singleton<BCSceneManager>
         if (SceneChageEnd != null) SceneChageEnd(sceneName);
     }
 
-    private void Push(string sceneName, Dictionary<string, object> datas)
+    private void Push(string sceneName)
     {
         if (SceneCount() > 0) CurrentScene().scene.SetActive(false);
         SceneManager.LoadScene(sceneName, LoadSceneMode.Additive);
         GameObject root = new GameObject(sceneName);
         root.AddComponent<BCScene>();
-        stack.Add(new SceneInfo { name = sceneName, scene = root, datas = datas });
+        stack.Add(new SceneInfo { name = sceneName, scene = root });
     }
 
     private void Pop()

@@ -130,12 +130,6 @@ public class AudioController : ClockStone.SingletonMonoBehaviour<AudioController
             c.volumes[name] = volume;
     }
 
-    public static float GetCategoryVolume(string name)
-    {
-        AudioController c = Current;
-        return c == null ? 0f : c.Volume(name);
-    }
-
     public static bool IsValidAudioID(string audioID)
     {
         AudioController c = Current;

@@ -4,12 +4,7 @@ using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
     public float cellWidth = 200f;
-    public float cellHeight = 200f;
 
     protected void Start()
     {
@@ -21,12 +16,7 @@ public class UIGrid : MonoBehaviour
         List<Transform> children = ActiveChildren(transform);
         for (int i = 0; i < children.Count; i++)
         {
-            int along = maxPerLine > 0 ? i % maxPerLine : i;
-            int across = maxPerLine > 0 ? i / maxPerLine : 0;
-            float z = children[i].localPosition.z;
-            children[i].localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(along * cellWidth, -across * cellHeight, z)
-                : new Vector3(across * cellWidth, -along * cellHeight, z);
+            children[i].localPosition = new Vector3(i * cellWidth, 0f, children[i].localPosition.z);
         }
     }
 

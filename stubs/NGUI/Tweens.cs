@@ -3,9 +3,6 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
-
-    public Style style = Style.Once;
     public AnimationCurve animationCurve;
     public float delay;
     public float duration = 1f;
@@ -29,17 +26,8 @@ public abstract class UITweener : MonoBehaviour
         bool finished = false;
         if (mFactor > 1f || mFactor < 0f)
         {
-            if (style == Style.Loop) mFactor -= Mathf.Floor(mFactor);
-            else if (style == Style.PingPong)
-            {
-                mFactor = mFactor > 1f ? 2f - mFactor : -mFactor;
-                mForward = !mForward;
-            }
-            else
-            {
-                mFactor = Mathf.Clamp01(mFactor);
-                finished = true;
-            }
+            mFactor = Mathf.Clamp01(mFactor);
+            finished = true;
         }
         Sample();
         if (finished) enabled = false;

@@ -21,7 +21,6 @@ namespace StandIn
         static WebServers()
         {
             Register("billing.example", TimeServer.Handle);
-            Register("billing.adpartner.example", TimeServer.Handle);
             Register("bundles.gameserver.example", BundleServer.Handle);
             Register("tables.gameserver.example", TableServer.Handle);
         }

@@ -114,11 +114,6 @@ namespace UnityEngine
             Coroutine.StopAll(this, methodName);
         }
 
-        public void StopAllCoroutines()
-        {
-            Coroutine.StopAll(this, null);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Invoker.Add(this, methodName, time, -1f);
@@ -127,11 +122,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Invoker.Add(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Invoker.Cancel(this, null);
         }
 
         public void CancelInvoke(string methodName)

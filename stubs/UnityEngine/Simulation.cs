@@ -87,7 +87,7 @@ namespace StandIn
 
         // Ends the world as the player quitting does (OnDisable, OnDestroy), then forgets it: objects, scenes, coroutines,
         // invokes, downloads, caches, clock.
-        public static void Reset(string firstScene = "start")
+        public static void Reset()
         {
             foreach (GameObject go in GameObject.all.ToArray())
             {
@@ -119,7 +119,7 @@ namespace StandIn
             Input.mousePosition = Vector3.zero;
             Time.frameCount = 0;
             Errors.Clear();
-            SceneManager.Reset(firstScene);
+            SceneManager.Reset("start");
         }
     }
 }

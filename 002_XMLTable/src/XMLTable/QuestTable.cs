@@ -12,7 +12,6 @@ namespace XMLTable
             Prisalin.InitTableStringProperty(this);
         }
 
-        public virtual int idx { get; set; }
         public virtual int value1 { get; set; }         // 포션 인덱스 (PData.potion)
         public virtual int value1_detail { get; set; }  // 목표 레벨
         public virtual string desc0 { get; set; }       // 퀘스트 안내

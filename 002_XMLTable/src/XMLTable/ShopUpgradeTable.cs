@@ -15,7 +15,6 @@ namespace XMLTable
             Prisalin.InitTableStringProperty(this);
         }
 
-        public virtual int idx { get; set; }
         public virtual int mainType { get; set; }       // Enums.UpgradeMainType
         public virtual int subType { get; set; }        // BoosterSubType, CatPawSubType 또는 AccessorySubType
         public virtual string name { get; set; }
