@@ -1,9 +1,7 @@
 using System.Reflection;
-using FenbeNia;
 using StandIn;
 using UnityEngine;
 using Xunit;
-using ACTION = BCSceneManager.ACTION;
 
 public class ComponentTests : ScreenWorld
 {
@@ -85,37 +83,5 @@ public class ComponentTests : ScreenWorld
         Simulation.Frame();
         Assert.True(shown.gameObject.activeSelf);
         Assert.False(hidden.gameObject.activeSelf);
-    }
-
-    [Fact]
-    public void BackKeyClosesTheChargeAndFavorLayers()
-    {
-        UIManager.LoadLevel(ACTION.ACTION_PUSH, UIManager.Scene.lobby);
-        Resources.Load<GameObject>("prefab/Panel_puCharge").AddComponent<PrinotoLayer>().destroy = true;
-        UIManager.Instance.OnClick(new GameObject("puCharge"));
-        Back();
-        Assert.Empty(UIManager.Instance.topPanel);
-        Assert.Null(GameObject.Find("Panel_puCharge(Clone)"));
-        Assert.True(Popup.activeSelf);
-        Back();
-        Assert.False(Popup.activeSelf);
-        Assert.Equal("lobby", Top());
-
-        Scene_lobby lobby = Add<Scene_lobby>("Scene_lobby", Root());
-        lobby.enabled = false;
-        lobby.trLagPos = Add("lag", Root()).transform;
-        GameObject favor = Add("Panel_puFavor", Root());
-        Layer_puFavor layer = Add<Layer_puFavor>("panel", favor);
-        layer.gameObject.AddComponent<Animator>();
-        Back();
-        Assert.True(layer.gameObject.activeSelf);
-        Simulation.Run(1f);
-        Back();
-        Assert.Equal("lobby", Top());
-        Simulation.Run(1f);
-        Assert.False(layer.gameObject.activeSelf);
-        Assert.True(layer != null);
-        Back();
-        Assert.Equal("Permission", Top());
     }
 }

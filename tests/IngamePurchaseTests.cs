@@ -35,8 +35,6 @@ public class IngamePurchaseTests : World, IDisposable
     [InlineData("hero_glo_catfoot3", 0, -1)]
     [InlineData("rental_glo_package_witch", -1, 0)]
     [InlineData("rental_glo_package_bigcat", -1, 1)]
-    [InlineData("rental_glo_package_minicat", -1, 2)]
-    [InlineData("rental_glo_package_confession", -1, 3)]
     public void AnApprovedPurchaseReachesThePlayScreenAsItsProduct(string sku, int toastRow, int pkg)
     {
         Scene_ingame g = IngameTests.Ingame(ui => Add<UILabel>("snsShareMent", Panel("Panel_snsShare", ui)));

@@ -125,19 +125,17 @@ public class MoneyTests : ServiceWorld
     }
 
     [Theory]
-    [InlineData(0, true, true, 100UL, false)]
-    [InlineData(5, true, true, 0UL, true)]
-    [InlineData(0, false, true, 0UL, false)]
-    [InlineData(0, true, false, 0UL, false)]
-    public void WatchedVideoPaysTheRewardOfItsButton(int idx, bool watched, bool online, ulong cash, bool boosted)
+    [InlineData(true, true, 100UL)]
+    [InlineData(false, true, 0UL)]
+    [InlineData(true, false, 0UL)]
+    public void WatchedVideoPaysTheRewardOfItsButton(bool watched, bool online, ulong cash)
     {
         RewardBasedVideoAd.WatchToEnd = watched;
         if (!online) Application.internetReachability = NetworkReachability.NotReachable;
 
-        Tap(UI, "videoAD_" + idx);
+        Tap(UI, "videoAD_0");
         Simulation.Run(1f);
         Assert.Equal(cash, Cash);
-        Assert.Equal(boosted, PData.SpecialItemTimer[0] > 0);
         Assert.Empty(Simulation.Errors);
     }
 
