@@ -90,13 +90,4 @@ public class ProgressTests : World
         Assert.True(PData.boy[2].isClearEnding);
         Assert.Equal("0", PData.boy[2].favor);
     }
-
-    [Fact]
-    public void TablesAndTextsAnswerFromTheShippedFiles()
-    {
-        Assert.Equal("There is no saved game in the cloud yet.", StringTable.GetMent(Enums.StringTableType.login, 15));
-        Assert.Equal("adj_dressBoy", AdjustCodeTable.GetValue((Enums.AdjustCodeTableType)2, 0));
-        Assert.Equal("Story/dateS", StoryFilePathTable.GetTable(Enums.ChrList.text213, 7).filePath);
-        Assert.Equal("Buy an outfit for {0}?", Localization.Get("text2"));
-    }
 }

@@ -5,8 +5,9 @@ using XMLTable;
 
 /// <summary>
 /// The game's tables, one XML file per table under Resources, named after its row class
-/// (Resources/PotionTable.xml holds an ArrayOfPotionTable). Every table but the tutorial loads on
-/// first use of this class; Scene_ingame loads the tutorial table itself while the tutorial runs.
+/// (Resources/PotionTable.xml holds an ArrayOfPotionTable). Every table but the tutorial and the
+/// adjust codes loads on first use of this class; Scene_ingame loads the tutorial table itself while
+/// the tutorial runs. No code reads the adjust codes, so they have no file.
 /// </summary>
 public static class XMLTableManager
 {
@@ -41,7 +42,6 @@ public static class XMLTableManager
         girlPartsTable = Load<GirlPartsTable>();
         girlFaceTable = Load<GirlFaceTable>();
         storyFilePathTable = Load<StoryFilePathTable>();
-        adjustCodeTable = Load<AdjustCodeTable>();
     }
 
     public static T[] Load<T>()
