@@ -1,6 +1,4 @@
-using System.Linq;
 using FenbeNia;
-using XMLTable;
 using Xunit;
 
 public class ProgressTests : World
