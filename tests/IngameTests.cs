@@ -265,10 +265,10 @@ public class IngameTests : World, IDisposable
         Click(g, Up(it[1]));
         Equal(bank, PDataBase.wealth[0].Value);
         Equal("0 / " + PData.cat.MaxBP, g.lblBallBP.text);
-        PData.BallBP = int.Parse(it[0].tbl.priceValue);
+        PData.BallBP = int.Parse(it[0].tbl.priceValue) + 1;
         bank = PDataBase.wealth[0].Value;
         Click(g, Up(it[0]));
-        Equal((bank, 0, 2), (PDataBase.wealth[0].Value, PData.BallBP, PData.BoosterLv[0]));
+        Equal((bank, 1, 2), (PDataBase.wealth[0].Value, PData.BallBP, PData.BoosterLv[0]));
 
         Click(g, g.tgTabMain[3].gameObject);
         Click(g, Up(it[2]));
@@ -427,15 +427,24 @@ public class IngameTests : World, IDisposable
         Equal(XMLTableManager.tutorialTable[0].ment_delay, t.puTutorial_lbl.text);
         Tap(g);
         Equal(0, PData.BallBP);
+        t.PrevTutorial();
+        Equal(0, UI_Tutorial.idx);
 
         Press(t, "nextTutorial");
         Press(t, "nextTutorial");
         True(arrows.GetChild(0).gameObject.activeSelf && !t.puTutorial_go.activeSelf);
+        t.PrevTutorial();
+        True(t.puTutorial_go.activeSelf && !arrows.GetChild(0).gameObject.activeSelf);
+        Equal(XMLTableManager.tutorialTable[1].ment_delay, t.puTutorial_lbl.text);
+        Press(t, "nextTutorial");
+        True(arrows.GetChild(0).gameObject.activeSelf);
         Tap(g);
         Equal(PData.GetBP, PData.BallBP);
+        Press(t, "nextTutorial");
         False(arrows.GetChild(0).gameObject.activeSelf || arrows.GetChild(1).gameObject.activeSelf);
         Run(float.Parse(XMLTableManager.tutorialTable[2].ment_delay));
-        True(arrows.GetChild(1).gameObject.activeSelf);
+        True(arrows.GetChild(1).gameObject.activeSelf && !arrows.GetChild(2).gameObject.activeSelf);
+        Equal(3, UI_Tutorial.idx);
         Press(g, "ball");
         Equal(PData.GetBP, PData.BallBP);
 

@@ -173,6 +173,8 @@ public class ServiceTests : ServiceWorld
 
         Tap(UI, "puEvent");
         Tap(UI, "evt6");
+        UIFramework.Instance.OnClick(new GameObject("btnCancel"));
+        Tap(UI, "evt6");
         PressOk();
         Tap(UI, "evt6");
         Assert.Null(Popup());

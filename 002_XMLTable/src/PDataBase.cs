@@ -421,7 +421,7 @@ public class PDataBase
         if (ES2.Exists(DataKey.ES2ID_pDataBase_isClearWealthEvent) &&
             ES2.LoadArray<bool>(DataKey.ES2ID_pDataBase_isClearWealthEvent).Length <= 10)
         {
-            isClearWealthEvent = new bool[20];
+            isClearWealthEvent = isClearWealthEvent.Concat(new bool[20 - isClearWealthEvent.Length]).ToArray();
         }
         Debug.Log(isClearWealthEvent.Length);
 
@@ -534,8 +534,7 @@ public class PDataBase
         Lv = 0;
 
         IsClearProlog = false;
-        // A new game sets IsClearGame to true, not false.
-        IsClearGame = true;
+        IsClearGame = false;
 
         SetName(string.Empty, string.Empty);
     }
@@ -576,12 +575,10 @@ public class PDataBase
 
     public static void ClearTutorial(int idx)
     {
-        // The array is saved before index 0 is set, so index 0 reaches disk only on a later save.
-        // Index 0 is always set in memory whenever any tutorial is cleared.
+        // Index 0 is always set whenever any tutorial is cleared, and saved with the rest.
         isClearTutorial[idx] = true;
-        ES2.Save(isClearTutorial, DataKey.ES2ID_pDataBase_isClearTutorial);
-
         isClearTutorial[0] = true;
+        ES2.Save(isClearTutorial, DataKey.ES2ID_pDataBase_isClearTutorial);
 
         CloudDataManager.Instance.TryCloudSave();
 

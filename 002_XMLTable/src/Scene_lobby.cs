@@ -479,6 +479,7 @@ public class Scene_lobby : MonoBehaviour
 			if (WealthInfo.CheckWealth(dressTable.PriceInfo, true) == ErrorCode.S_OK)
 			{
 				PData.BuyDress(lastBtnIdx);
+				UpdateSDress(false);
 				// DressLv has just grown by one, so subtracting 1 wears the newly bought level.
 				PData.CurDress = lastBtnIdx * 4 + PData.DressLv[lastBtnIdx]-1;
 				playerMain.UpdateDress();
@@ -529,6 +530,7 @@ public class Scene_lobby : MonoBehaviour
 			if (WealthInfo.CheckWealth(dressTable.SalePriceInfo, true) == ErrorCode.S_OK)
 			{
 				PData.BuyAllDress(lastBtnIdx);
+				UpdateSDress(false);
 				// Index 3 is level 4, the top dress of the style.
 				PData.CurDress = lastBtnIdx * 4 + 3;
 				playerMain.UpdateDress();

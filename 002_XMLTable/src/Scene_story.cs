@@ -91,7 +91,7 @@ public class Scene_story : DialogManager {
 				GameObject.Find("sp2dCover").GetComponent<UI2DSprite>().sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", "bg_p8_ending_c" + ((int)chrIdx + 1), true, "boy" + (int)chrIdx);
 			GameObject.Find("lblTitle").GetComponent<UILabel>().text = string.Empty;
 			GameObject.Find("sp2dRibbon").GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite>("image/story/bg_p8_ribbon2");
-			string key = ((int)chrIdx < 2) ? Localization.Get("text16") : Localization.Get("text17");
+			string key = ((int)chrIdx < 2) ? "text16" : "text17";
 			GameObject.Find("lblSubtitle").GetComponent<UILabel>().text = string.Format(Localization.Get(key), Localization.Get(chrIdx.ToString()));
 		} else {
 			string[] episodeSubTitle = new string[] { Localization.Get("text12"), Localization.Get("text13"), Localization.Get("text14"), Localization.Get("text15") };
@@ -265,6 +265,7 @@ public class Scene_story : DialogManager {
 				case Enums.StoryAniType.question:
 					aniChoice.Play("storyQuestionAnimation");
 					SetChoice();
+					answer = -1;
 					for (int j = 0; j < 3; j++) {
 						if (curTable.LineDetail[j] == "10") {
 							answer = j;

@@ -459,8 +459,10 @@ public class Scene_storyList : MonoBehaviour
             PData.boy[boyIdx].SetDress(true);
             UIManager.ClosePu();
             // A dummy object named "sDate" re-enters the special date flow, now with the outfit
-            // worn. Each call leaves an empty GameObject in the scene.
-            OnClick(new GameObject("sDate"));
+            // worn; it is destroyed once used.
+            GameObject sDate = new GameObject("sDate");
+            OnClick(sDate);
+            Destroy(sDate);
         }
         else if (gui.name == "puEnding")
         {

@@ -269,7 +269,9 @@ public class UIManager : UIManagerBase<UIManager>
         {
             IsTwitterAuntifivated = true;
             twitterClickFlag = false;
-            OnClick(new GameObject(lastGUIName));
+            GameObject last = new GameObject(lastGUIName);
+            OnClick(last);
+            Destroy(last);
         }
         else
         {
@@ -905,7 +907,6 @@ public class UIManager : UIManagerBase<UIManager>
         {
             Application.OpenURL(snsURL);
         }
-        PDataBase.isClearWealthEvent[(int)wealth] = true;
     }
 
     private void purchaseSucceededEvent(string obj)

@@ -86,7 +86,8 @@ public class UI_Player : MonoBehaviour
 	/// </summary>
 	public void SetParts(int potionIdx = -2, int potionLv = 0)
 	{
-		if (potionIdx == -2) 	curPotionIdx = PData.CurPotion;
+		// With no potion saved (-1) the tables are read at row 0, as for the basic look.
+		if (potionIdx == -2) 	curPotionIdx = PData.CurPotion == -1 ? 0 : PData.CurPotion;
 		else if (potionIdx == -1) curPotionIdx = 0;
 		else 								curPotionIdx = potionIdx;
 

@@ -69,6 +69,8 @@ public class UI_ShopUpgradeItem : MonoBehaviour
 
     void OnEnable()
     {
+        // OnEnable runs before Start, so subType is read from the name here too.
+        Init();
         Transform ani = sprite[1].transform.Find("btnAni");
         // The btnAni child may be absent, so the glow is set only when it is found.
         if (ani)

@@ -44,6 +44,12 @@ public class UI_Tutorial : MonoBehaviour
         PrinoToSingletonNewGameObject<UIManager>.Instance.isTutorials = true;
     }
 
+    void OnDisable()
+    {
+        // Disabling stops a row that is still waiting, so the next advance runs again.
+        state = State.Ready;
+    }
+
     void Init()
     {
         Scene_ingame ing = FindObjectOfType<Scene_ingame>();
@@ -61,6 +67,9 @@ public class UI_Tutorial : MonoBehaviour
     #region Script
     public void NextTutorial()  // ↓버튼
     {
+        // A row still waiting for its delay takes no second advance.
+        if (state == State.Ing) return;
+        state = State.Ing;
         StartCoroutine(_NextTutorial());
     }
 
@@ -97,6 +106,7 @@ public class UI_Tutorial : MonoBehaviour
             yield return new WaitForSeconds(4.0f);
         }
 
+        state = State.Ready;
         if (XMLTableManager.tutorialTable == null)
         {
             yield break;
@@ -146,15 +156,17 @@ public class UI_Tutorial : MonoBehaviour
 
     public void PrevTutorial()  // ←버튼
     {
+        if (state == State.Ing || idx < 1) return;
+
         if (arrowIdx > -1)
         {
             trStepParent.GetChild(arrowIdx).gameObject.SetActive(false);
         }
 
-        // Steps back two because NextTutorial adds one again, which lands on the previous row. At
-        // the first row, idx becomes -1 and the delay lookup is skipped.
+        // Steps back two because NextTutorial adds one again, which lands on the previous row. The
+        // arrow steps back once for each of the two rows that shows one.
+        arrowIdx -= (XMLTableManager.tutorialTable[idx].type > 0 ? 1 : 0) + (XMLTableManager.tutorialTable[idx - 1].type > 0 ? 1 : 0);
         idx -= 2;
-        arrowIdx -= 2;
 
         NextTutorial();
     }
@@ -165,7 +177,9 @@ public class UI_Tutorial : MonoBehaviour
         puTutorial_go.SetActive(false);
         PrinoToSingletonNewGameObject<UIManager>.Instance.isTutorials = false;
         // Reuses the clear path, which records the clear only once and then destroys this object.
-        OnClick(new GameObject("clearTutorial"));
+        GameObject clear = new GameObject("clearTutorial");
+        OnClick(clear);
+        Destroy(clear);
     }
     #endregion
 

@@ -277,6 +277,7 @@ namespace FenbeNia
             if (www.error != null)
             {
                 Debug.LogError(www.error);
+                www.Dispose();
                 yield break;
             }
             MonoBehaviour.print(www.text);
@@ -284,6 +285,7 @@ namespace FenbeNia
             // Expects the first element of "Item" to carry "servertime" as a string that
             // DateTime.Parse understands under the device culture.
             PDataBase.serverTime = DateTime.Parse(j["Item"][0]["servertime"].str);
+            www.Dispose();
         }
 
     }

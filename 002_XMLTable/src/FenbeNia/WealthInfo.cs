@@ -128,11 +128,12 @@ namespace FenbeNia
             if (isSetWealth)
             {
                 // BP cost is taken from the stored amount beyond what BallBP covers, then BallBP
-                // is cleared; e.g. cost 100 with BallBP 30 deducts 70 from stored BP.
+                // is cleared; e.g. cost 100 with BallBP 30 deducts 70 from stored BP. A BallBP that
+                // covers the cost pays it alone.
                 if (targetWI.type == 0)
                 {
                     ulong value = targetWI.Value - (ulong)PData.BallBP;
-                    if (value > 0)
+                    if (targetWI.Value > (ulong)PData.BallBP)
                     {
                         playerWI[targetWI.type].Value -= value;
                         PData.BallBP = 0;

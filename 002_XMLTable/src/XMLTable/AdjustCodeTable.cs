@@ -24,7 +24,7 @@ namespace XMLTable
 
         /// <summary>
         /// Returns the idx-th row of the given type by position, not by the idx column; on failure
-        /// the exception stack trace is returned as the value.
+        /// the exception stack trace is logged and an empty value is returned.
         /// </summary>
         public static string GetValue(Enums.AdjustCodeTableType type, int idx)
         {
@@ -34,7 +34,8 @@ namespace XMLTable
             }
             catch (Exception e)
             {
-                return e.StackTrace;
+                Debug.LogError(e.StackTrace);
+                return string.Empty;
             }
         }
 	}
