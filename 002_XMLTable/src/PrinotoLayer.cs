@@ -25,7 +25,9 @@ public class PrinotoLayer : BCLayer
 
 		// UI정리 - 상단바에서 설정 및 이벤트 팝업의 stack을 넘고, 크로스프로모션 띄우기!!! (델리게이트에서 Parameter를 받으면 적용시킴!!)
 		if( this.gameObject.name.Contains("Panel_puCharge") ){
-			FenbeNia.PrinoToSingletonNewGameObject<UIManager>.Instance.OnClick(new GameObject("closePuCharge"));
+			GameObject closePuCharge = new GameObject("closePuCharge");
+			FenbeNia.PrinoToSingletonNewGameObject<UIManager>.Instance.OnClick(closePuCharge);
+			Destroy(closePuCharge);
 		}
 		// PrinoTo - Cross Promotion 적재...
 		else if (UIManager.IsPuName("Panel_puSetting")){				// EndLayer()는 UIManager.PuClose() 사용 시, Update에서 read를 못한다...!
