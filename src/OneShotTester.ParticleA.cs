@@ -1,3 +1,0 @@
-public partial class OneShotTester {
-    public global::UnityEngine.GameObject ParticleA;
-}
