@@ -61,7 +61,7 @@ public class Scene_story : DialogManager {
 					break;
 				// Skip is offered only for episodes already read (state 2) or once the character's
 				// ending is cleared; debug builds always keep it.
-				if (PDataBase.storyState[(int)chrIdx, typeIdx] != 2 && !PData.boy[(int)chrIdx].isClearEnding)
+				if (PDataBase.storyState[(int)chrIdx, typeIdx] != (int)Enums.StoryState.read && !PData.boy[(int)chrIdx].isClearEnding)
 					GameObject.Find("skip").SetActive(false);
 				break;
 		    case Enums.StoryType.ending:
@@ -81,12 +81,12 @@ public class Scene_story : DialogManager {
 			GameObject.Find("sp2dRibbon").GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite>("image/story/bg_p8_ribbon2");
 			// Subtitles are the rows of type 15 + chrIdx, in order; ElementAt(typeIdx) throws if
 			// that character has fewer than typeIdx + 1 rows.
-			GameObject.Find("lblSubtitle").GetComponent<UILabel>().text = XMLTableManager.stringTable.Where(t => t.type == 15 + (int)chrIdx).ElementAt(typeIdx).ment;
+			GameObject.Find("lblSubtitle").GetComponent<UILabel>().text = XMLTableManager.stringTable.Where(t => t.type == (int)Enums.StringTableType.storyTitle0 + (int)chrIdx).ElementAt(typeIdx).ment;
 		} else if (typeIdx == 7) {
 			GameObject.Find("sp2dCover").GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite>("image/story/bg_p8_special");
 			GameObject.Find("lblTitle").GetComponent<UILabel>().text = "S.DATE\n" + Localization.Get(chrIdx.ToString());
 			GameObject.Find("sp2dRibbon").GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite>("image/story/bg_p8_ribbon2");
-			GameObject.Find("lblSubtitle").GetComponent<UILabel>().text = XMLTableManager.stringTable.Where(t => t.type == 15 + (int)chrIdx).ElementAt(typeIdx).ment;
+			GameObject.Find("lblSubtitle").GetComponent<UILabel>().text = XMLTableManager.stringTable.Where(t => t.type == (int)Enums.StringTableType.storyTitle0 + (int)chrIdx).ElementAt(typeIdx).ment;
 		} else if (typeIdx >= 15) {
 				GameObject.Find("sp2dCover").GetComponent<UI2DSprite>().sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", "bg_p8_ending_c" + ((int)chrIdx + 1), true, "boy" + (int)chrIdx);
 			GameObject.Find("lblTitle").GetComponent<UILabel>().text = string.Empty;
@@ -99,7 +99,7 @@ public class Scene_story : DialogManager {
 			GameObject.Find("sp2dCover").GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite>("image/story/bg_p8_chaper" + (typeIdx / 4 + 1));
 			GameObject.Find("lblTitle").GetComponent<UILabel>().text = string.Format(Localization.Get("text11"), typeIdx / 4 + 1, episodeSubTitle[typeIdx % 4]);
 			GameObject.Find("sp2dRibbon").GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite>("image/story/bg_p8_ribbon1");
-			GameObject.Find("lblSubtitle").GetComponent<UILabel>().text = XMLTableManager.stringTable.Where(t => t.type == 15 + (int)chrIdx).ElementAt(typeIdx).ment;
+			GameObject.Find("lblSubtitle").GetComponent<UILabel>().text = XMLTableManager.stringTable.Where(t => t.type == (int)Enums.StringTableType.storyTitle0 + (int)chrIdx).ElementAt(typeIdx).ment;
 		}
 		UIManager.CheckFavorBuff((int)chrIdx);
 	}
@@ -427,7 +427,7 @@ public class Scene_story : DialogManager {
 			// The favor badge is placed beside the chosen button, each choice 100 units lower.
 			tr.localPosition = new Vector2(270, tr.localPosition.y - 100 * idx);
 			tr.GetChild(0).gameObject.SetActive(true);
-			tr.GetChild(0).GetChild(0).GetComponent<UILabel>().text = (GameObject.Find("favorBuff").transform.GetChild(0).gameObject.activeSelf ? favor - XMLTableManager.constantsTable[10].Value : favor).ToString();
+			tr.GetChild(0).GetChild(0).GetComponent<UILabel>().text = (GameObject.Find("favorBuff").transform.GetChild(0).gameObject.activeSelf ? favor - XMLTableManager.constantsTable[(int)Enums.ConstantsTableType.fpBuff].Value : favor).ToString();
 			yield return new WaitForSeconds(0.8f);
 			if (GameObject.Find("favorBuff").transform.GetChild(0).gameObject.activeSelf) {
 				tr = GameObject.Find("ContainerChoiceBuff").transform;
@@ -516,10 +516,10 @@ public class Scene_story : DialogManager {
 			case Enums.StoryType.dateS :
 				// Share entries run from nDate_0_0: normal dates at chrIdx * 2 + 0 or 1, special
 				// dates at 8 + chrIdx, endings at 12 + chrIdx * 2 + (0 for typeIdx 16, else 1).
-				UIManager.snsShareInfo = new SNSShareInfo(Enums.SNSShareList.nDate_0_0 + 8 + (int)chrIdx, UIManager.LoadAsset<Texture2D>(string.Empty, XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSimg), XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSment);
+				UIManager.snsShareInfo = new SNSShareInfo(Enums.SNSShareList.sDate_0 + (int)chrIdx, UIManager.LoadAsset<Texture2D>(string.Empty, XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSimg), XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSment);
 				break;
 			case Enums.StoryType.ending :
-				UIManager.snsShareInfo = new SNSShareInfo(Enums.SNSShareList.nDate_0_0 + 12 + (int)chrIdx * 2 + (typeIdx == 16 ? 0 : 1), UIManager.LoadAsset<Texture2D>(string.Empty, XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSimg), XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSment);
+				UIManager.snsShareInfo = new SNSShareInfo(Enums.SNSShareList.ending_0_0 + (int)chrIdx * 2 + (typeIdx == 16 ? 0 : 1), UIManager.LoadAsset<Texture2D>(string.Empty, XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSimg), XMLTable.StoryFilePathTable.GetTable(chrIdx, typeIdx).SNSment);
 				break;
 		}
 	}
@@ -605,10 +605,10 @@ public class Scene_story : DialogManager {
 	}
 
 	void CheckDateFavor () {
-		if (PDataBase.storyState[(int)chrIdx, typeIdx] != 2) {
+		if (PDataBase.storyState[(int)chrIdx, typeIdx] != (int)Enums.StoryState.read) {
 			// The date reward is added only on a first read. The item bonus (constantsTable[15])
 			// is granted once per date through getDateItemFp, including on a replay.
-			favor += XMLTableManager.constantsTable[13].Value;
+			favor += XMLTableManager.constantsTable[(int)Enums.ConstantsTableType.fpDateNormal].Value;
 			if (dateChoiceIdx == 0) {
 				if (PDataBase.isSNSShare[(typeIdx == 3 ? 0 : 1) + (int)chrIdx * 2, 0, 0]
 				   && !PData.boy[(int)chrIdx].getDateItemFp[typeIdx == 3 ? 0 : 1]) {
@@ -725,10 +725,10 @@ public class Scene_story : DialogManager {
 					CheckDateFavor();
 					break;
 				case Enums.StoryType.dateS :
-					PDataBase.ShareSNS(Enums.SNSShareList.nDate_0_0 + 8 + (int)chrIdx, Enums.SNSType.twitter, Enums.SNSShareState.show);
+					PDataBase.ShareSNS(Enums.SNSShareList.sDate_0 + (int)chrIdx, Enums.SNSType.twitter, Enums.SNSShareState.show);
 					// Index 7 is fixed here because the special date always sits at that index.
-					if (PDataBase.storyState[(int)chrIdx, 7] != 2) {
-						favor += XMLTableManager.constantsTable[14].Value;
+					if (PDataBase.storyState[(int)chrIdx, 7] != (int)Enums.StoryState.read) {
+						favor += XMLTableManager.constantsTable[(int)Enums.ConstantsTableType.fpDateSpecial].Value;
 						PData.boy[(int)chrIdx].AddFavor(favor);
 						PDataBase.UpdateStoryState(chrIdx, 7, Enums.StoryState.read);
 						OpenFavorPu();
@@ -761,12 +761,12 @@ public class Scene_story : DialogManager {
 			lastChoiceIdx = gui.name.StringRemove0UptoWord("choice");
 			// A storyState of 2 means the episode was already read; replays award no favor and
 			// unlock nothing, but still play the choice animation and advance.
-			if (PDataBase.storyState[(int)chrIdx, typeIdx] != 2) {
+			if (PDataBase.storyState[(int)chrIdx, typeIdx] != (int)Enums.StoryState.read) {
 				// LineDetail holds the favor value for each choice as text; the choice worth "10"
 				// is the one the hint marks in DialogAni.
 				favor += int.Parse(curTable.LineDetail[lastChoiceIdx]);
 				if (GameObject.Find("favorBuff").transform.GetChild(0).gameObject.activeSelf)
-					favor += XMLTableManager.constantsTable[10].Value;
+					favor += XMLTableManager.constantsTable[(int)Enums.ConstantsTableType.fpBuff].Value;
 				PData.boy[(int)chrIdx].AddFavor(favor);
 				PDataBase.UpdateStoryState(chrIdx, typeIdx, Enums.StoryState.read);
 
@@ -774,7 +774,7 @@ public class Scene_story : DialogManager {
 				// Operator precedence makes this (typeIdx <= 13 && next state == 0) || typeIdx + 1
 				// == 7, so reaching index 7 passes even when typeIdx is above 13 or the next
 				// episode is already opened.
-				if (typeIdx <= 13 && PDataBase.storyState[(int)chrIdx, typeIdx + 1] == 0 || typeIdx + 1 == 7) {
+				if (typeIdx <= 13 && PDataBase.storyState[(int)chrIdx, typeIdx + 1] == (int)Enums.StoryState.closed || typeIdx + 1 == 7) {
 					// Indices 3, 7 and 11 are skipped here; they open only through the branch
 					// below. Otherwise the next episode opens when the potion level exceeds its
 					// position in the chapter, e.g. typeIdx 4 gives 5 % 4 = 1, so Lv must be at
