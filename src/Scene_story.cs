@@ -360,11 +360,11 @@ public class Scene_story : DialogManager {
 					yield return new WaitForSeconds(goInserCut.GetComponent<TweenAlpha>().duration);
 					break;
 				case Enums.StoryAniType.minicut:
-					GameObject goSample = GameObject.Find("bgCut").transform.GetChild(0).gameObject;
-					goSample.SetActive(true);
-					goSample.GetComponent<UI2DSprite>().sprite2D = UIManager.LoadAsset<Sprite>("image/story/cut/", curTable.img);
-					goSample.GetComponent<UI2DSprite>().MakePixelPerfect();
-					yield return new WaitForSeconds(goSample.GetComponent<TweenAlpha>().duration);
+					GameObject goMiniCut = GameObject.Find("bgCut").transform.GetChild(0).gameObject;
+					goMiniCut.SetActive(true);
+					goMiniCut.GetComponent<UI2DSprite>().sprite2D = UIManager.LoadAsset<Sprite>("image/story/cut/", curTable.img);
+					goMiniCut.GetComponent<UI2DSprite>().MakePixelPerfect();
+					yield return new WaitForSeconds(goMiniCut.GetComponent<TweenAlpha>().duration);
 					break;
 			}
 		}
