@@ -133,13 +133,13 @@ public class Scene_storyList : MonoBehaviour
         {
             // Date 3 opens when episode 2 is in state 2 and date 3 is still 0. This runs on every
             // entry, but the state check stops the toast from showing twice.
-            if (PDataBase.storyState[boyIdx, 3] == 0 && PDataBase.storyState[boyIdx, 2] == 2)
+            if (PDataBase.storyState[boyIdx, 3] == (int)Enums.StoryState.closed && PDataBase.storyState[boyIdx, 2] == (int)Enums.StoryState.read)
             {
                 PDataBase.UpdateStoryState((Enums.ChrList)boyIdx, 3, Enums.StoryState.opened);
                 SetToast("1");
             }
 
-            if (PDataBase.storyState[boyIdx, 11] == 0 && PDataBase.storyState[boyIdx, 10] == 2)
+            if (PDataBase.storyState[boyIdx, 11] == (int)Enums.StoryState.closed && PDataBase.storyState[boyIdx, 10] == (int)Enums.StoryState.read)
             {
                 PDataBase.UpdateStoryState((Enums.ChrList)boyIdx, 11, Enums.StoryState.opened);
                 SetToast("2");
@@ -148,10 +148,10 @@ public class Scene_storyList : MonoBehaviour
 
         // The special date (story 7) popup appears on every entry while episode 6 is in state 2
         // and story 7 is not yet in state 2.
-        if (PDataBase.storyState[boyIdx, 7] != 2 && PDataBase.storyState[boyIdx, 6] == 2)
+        if (PDataBase.storyState[boyIdx, 7] != (int)Enums.StoryState.read && PDataBase.storyState[boyIdx, 6] == (int)Enums.StoryState.read)
         {
             SetPuMask(UIManager.OpenPu("Panel_puSDate"));
-            GameObject.Find("puSDate_lbl").GetComponent<UILabel>().text = string.Format(Localization.Get("text9"), XMLTableManager.constantsTable[14].Value);
+            GameObject.Find("puSDate_lbl").GetComponent<UILabel>().text = string.Format(Localization.Get("text9"), XMLTableManager.constantsTable[(int)Enums.ConstantsTableType.fpDateSpecial].Value);
         }
     }
 
@@ -194,26 +194,26 @@ public class Scene_storyList : MonoBehaviour
             // A button becomes clickable once the story before it is in state 2. It also gets the
             // unlocked sprite if its own story has been started, and the title and an extra marker
             // once it is in state 2.
-            if (PDataBase.storyState[boyIdx, int.Parse(arr[i, 0])] >= 1
-                && PDataBase.storyState[boyIdx, int.Parse(arr[i, 0]) - 1] == 2)
+            if (PDataBase.storyState[boyIdx, int.Parse(arr[i, 0])] >= (int)Enums.StoryState.opened
+                && PDataBase.storyState[boyIdx, int.Parse(arr[i, 0]) - 1] == (int)Enums.StoryState.read)
             {//첫번째 엔딩후 플레이한 기록이 있는 경우 NDate이미지를 바꿈
 
                 potion_btn[i].normalSprite = arr[i, 1];
                 potion_btn[i].GetComponent<BoxCollider>().enabled = true;
-                if (PDataBase.storyState[boyIdx, int.Parse(arr[i, 0])] == 2)
+                if (PDataBase.storyState[boyIdx, int.Parse(arr[i, 0])] == (int)Enums.StoryState.read)
                 {
-                    potion_btn[i].GetComponentInChildren<UILabel>().text = XMLTable.StringTable.GetMent((Enums.StringTableType)(15 + boyIdx), int.Parse(arr[i, 0]));
+                    potion_btn[i].GetComponentInChildren<UILabel>().text = XMLTable.StringTable.GetMent(Enums.StringTableType.storyTitle0 + boyIdx, int.Parse(arr[i, 0]));
                     potion_btn[i].transform.GetChild(1).gameObject.SetActive(true);
                 }
             }
-            else if (PDataBase.storyState[boyIdx, int.Parse(arr[i, 0]) - 1] == 2)
+            else if (PDataBase.storyState[boyIdx, int.Parse(arr[i, 0]) - 1] == (int)Enums.StoryState.read)
             {
                 potion_btn[i].GetComponent<BoxCollider>().enabled = true;
             }
         }
 
         // The ending button opens only when story 14 is in state 2.
-        if (PDataBase.storyState[boyIdx, 14] == 2)
+        if (PDataBase.storyState[boyIdx, 14] == (int)Enums.StoryState.read)
         {
             potion_btn[3].normalSprite = arr[3, 1];
             potion_btn[3].transform.GetChild(0).gameObject.SetActive(true);
