@@ -116,8 +116,8 @@ public partial class Scene_album : MonoBehaviour
     void UpdateAlbum(int boyIdx, UIButton[] ui2dAlbum, int spIdx)
     {
         //엔딩 1
-        ui2dAlbum[0].normalSprite2D = UIManager.LoadAsset<Sprite>("image/album/", "ending1_" + (boyIdx + 1) + (PDataBase.isOpenEnding[boyIdx, 2] ? "" : "_lock"));
-        ui2dAlbum[0].GetComponent<BoxCollider>().enabled = PDataBase.isOpenEnding[boyIdx, 2] ? true : false;
+        ui2dAlbum[0].normalSprite2D = UIManager.LoadAsset<Sprite>("image/album/", "ending1_" + (boyIdx + 1) + (PDataBase.isOpenEnding[boyIdx, (int)Enums.EndingType.happy] ? "" : "_lock"));
+        ui2dAlbum[0].GetComponent<BoxCollider>().enabled = PDataBase.isOpenEnding[boyIdx, (int)Enums.EndingType.happy] ? true : false;
 
         //데이트1
         ui2dAlbum[1].normalSprite2D = UIManager.LoadAsset<Sprite>("image/album/", "date1_" + (boyIdx + 1) + (PDataBase.isSNSShare[boyIdx * 2, 0, 0] ? "" : "_lock"));
@@ -128,17 +128,17 @@ public partial class Scene_album : MonoBehaviour
         ui2dAlbum[2].GetComponent<BoxCollider>().enabled = PDataBase.isSNSShare[1 + boyIdx * 2, 0, 0] ? true : false;
 
         //스페셜
-        ui2dAlbum[3].normalSprite2D = UIManager.LoadAsset<Sprite>("image/album/", "special_" + (boyIdx + 1) + (PDataBase.isSNSShare[8 + boyIdx, 0, 0] ? "" : "_lock"));
-        ui2dAlbum[3].GetComponent<BoxCollider>().enabled = PDataBase.isSNSShare[8 + boyIdx, 0, 0] ? true : false;
+        ui2dAlbum[3].normalSprite2D = UIManager.LoadAsset<Sprite>("image/album/", "special_" + (boyIdx + 1) + (PDataBase.isSNSShare[(int)Enums.SNSShareList.sDate_0 + boyIdx, 0, 0] ? "" : "_lock"));
+        ui2dAlbum[3].GetComponent<BoxCollider>().enabled = PDataBase.isSNSShare[(int)Enums.SNSShareList.sDate_0 + boyIdx, 0, 0] ? true : false;
 
         //엔딩 2
-        ui2dAlbum[4].normalSprite2D = UIManager.LoadAsset<Sprite>("image/album/", "ending2_" + (boyIdx + 1) + (PDataBase.isOpenEnding[boyIdx, 1] ? "" : "_lock"));
-        ui2dAlbum[4].GetComponent<BoxCollider>().enabled = PDataBase.isOpenEnding[boyIdx, 1] ? true : false;
+        ui2dAlbum[4].normalSprite2D = UIManager.LoadAsset<Sprite>("image/album/", "ending2_" + (boyIdx + 1) + (PDataBase.isOpenEnding[boyIdx, (int)Enums.EndingType.sad] ? "" : "_lock"));
+        ui2dAlbum[4].GetComponent<BoxCollider>().enabled = PDataBase.isOpenEnding[boyIdx, (int)Enums.EndingType.sad] ? true : false;
 
         //특별편 1
-        spAlbum[spIdx].GetComponent<BoxCollider>().enabled = PDataBase.isOpenEnding[boyIdx, 0] ? true : false;
+        spAlbum[spIdx].GetComponent<BoxCollider>().enabled = PDataBase.isOpenEnding[boyIdx, (int)Enums.EndingType.normal] ? true : false;
         spAlbum[spIdx].normalSprite = "btn_p12_normal_" + (boyIdx + 1);
-        spAlbum[spIdx].SetState(PDataBase.isOpenEnding[boyIdx, 0] ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled, true);
+        spAlbum[spIdx].SetState(PDataBase.isOpenEnding[boyIdx, (int)Enums.EndingType.normal] ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled, true);
     }
 
     #endregion
@@ -204,11 +204,11 @@ public partial class Scene_album : MonoBehaviour
         else if (gui.name.Contains("reward"))
         {
             // The number after "reward" is the reward slot, 0 to 3.
-            int num = Prisalin.StringRemove0UptoWord(gui.name, "reward");
-            PData.SetAlbumReward(num);
-            UpdateRewardBtn(num);
+            int rewardIdx = Prisalin.StringRemove0UptoWord(gui.name, "reward");
+            PData.SetAlbumReward(rewardIdx);
+            UpdateRewardBtn(rewardIdx);
 
-            PrinoToSingletonGameObject<UIFramework>.Instance.SetToast("+" + XMLTableManager.constantsTable[5].value + Localization.Get("text33", true));
+            PrinoToSingletonGameObject<UIFramework>.Instance.SetToast("+" + XMLTableManager.constantsTable[(int)Enums.ConstantsTableType.rewardAlbum].value + Localization.Get("text33", true));
             UIManager.AudioPlay("popup_mint");
 
             // Saves to the cloud after claiming so the reward is kept.
@@ -219,25 +219,25 @@ public partial class Scene_album : MonoBehaviour
         /////////////
         else if (gui.name.Contains("boy"))
         {
-            int n = Prisalin.StringRemove0UptoWord(gui.name, "boy");
-            if (boyIdx == n) return;
+            int newBoyIdx = Prisalin.StringRemove0UptoWord(gui.name, "boy");
+            if (boyIdx == newBoyIdx) return;
 
 
             // The current page is drawn on the side that is turning away before the animation
             // starts. The new character is drawn on the side that is turning in.
-            if (n > boyIdx)
+            if (newBoyIdx > boyIdx)
                 UpdateAlbum(boyIdx, ui2dAlbumPrev, 0);
             else
                 UpdateAlbum(boyIdx, ui2dAlbumNext, 1);
 
-            StartCoroutine(BookAni(n));
+            StartCoroutine(BookAni(newBoyIdx));
 
-            if (n > boyIdx)
-                UpdateAlbum(n, ui2dAlbumNext, 1);
+            if (newBoyIdx > boyIdx)
+                UpdateAlbum(newBoyIdx, ui2dAlbumNext, 1);
             else
-                UpdateAlbum(n, ui2dAlbumPrev, 0);
+                UpdateAlbum(newBoyIdx, ui2dAlbumPrev, 0);
 
-            boyIdx = n;
+            boyIdx = newBoyIdx;
             SetProfile();
         }
         /////////////
@@ -245,11 +245,11 @@ public partial class Scene_album : MonoBehaviour
         /////////////
         else if (gui.name.Contains("dateN"))
         {
-            int num = Prisalin.StringRemove0UptoWord(gui.name, "dateN");
+            int dateIdx = Prisalin.StringRemove0UptoWord(gui.name, "dateN");
             GameObject popup = UIManager.OpenPu("Panel_illustMini");
             popup.transform.GetChild(0).GetChild(0).gameObject.SetActive(true);
             popup.transform.GetChild(0).GetChild(1).GetComponent<UI2DSprite>().sprite2D =
-                UIManager.LoadAsset<Sprite>("image/story/illust&mini/", "illust_mini_" + (num + 1 + boyIdx * 2));
+                UIManager.LoadAsset<Sprite>("image/story/illust&mini/", "illust_mini_" + (dateIdx + 1 + boyIdx * 2));
             popup.transform.GetChild(0).GetChild(2).gameObject.SetActive(true);
         }
     }
