@@ -56,7 +56,7 @@ public class UI_Potion4Story : MonoBehaviour
 	{
 		int potionIdx = PData.PotionParse(PData.curBoyIdx, idx);
 		// State 0 is locked and 2 is cleared; other values show as unlocked but not cleared.
-		if(PDataBase.storyState[PData.curBoyIdx, idx] == 0)
+		if(PDataBase.storyState[PData.curBoyIdx, idx] == (int)Enums.StoryState.closed)
 		{
 			sp[0].GetComponent<UIButton>().normalSprite = "btn_p7_5_lock";
 			sp[2].applyGradient = true;
@@ -68,9 +68,9 @@ public class UI_Potion4Story : MonoBehaviour
 			// Tapping stays possible only when the chapter that gates this one is cleared;
 			// chapters 4 and 12 also need the one two steps back, and chapter 8 is gated by
 			// chapter 6 rather than 7.
-			if((idx > 0 && idx-1 != 7 && PDataBase.storyState[PData.curBoyIdx, idx-1] != 2)		// 본인 제외 이전에 스토리를 클리어 못했다 or
-				||((idx-1 == 3 || idx-1 == 11) && PDataBase.storyState[PData.curBoyIdx, idx-2] != 2)		// 시리우스 첫 등장 이후 클리어 못했다 or
-				|| (idx-1 == 7 && PDataBase.storyState[PData.curBoyIdx, 6] != 2))		// 필름 첫 등장 이후 클리어 못했다
+			if((idx > 0 && idx-1 != 7 && PDataBase.storyState[PData.curBoyIdx, idx-1] != (int)Enums.StoryState.read)		// 본인 제외 이전에 스토리를 클리어 못했다 or
+				||((idx-1 == 3 || idx-1 == 11) && PDataBase.storyState[PData.curBoyIdx, idx-2] != (int)Enums.StoryState.read)		// 시리우스 첫 등장 이후 클리어 못했다 or
+				|| (idx-1 == 7 && PDataBase.storyState[PData.curBoyIdx, 6] != (int)Enums.StoryState.read))		// 필름 첫 등장 이후 클리어 못했다
 				GetComponent<BoxCollider>().enabled = false;
 		}
 		else
@@ -84,7 +84,7 @@ public class UI_Potion4Story : MonoBehaviour
 		sp[2].spriteName = ((Enums.StyleType)PData.curBoyIdx).ToString()+(idx/4+1)+"_"+(idx%4+1);
 
 		lbl.text = XMLTableManager.potionTable[potionIdx].name;
-		if(PDataBase.storyState[PData.curBoyIdx, idx] == 2)
+		if(PDataBase.storyState[PData.curBoyIdx, idx] == (int)Enums.StoryState.read)
 		{
 			sp[5].gameObject.SetActive(true);
 			lbl.text = XMLTable.StringTable.GetMent(Enums.StringTableType.storyTitle0 + PData.curBoyIdx, idx);
