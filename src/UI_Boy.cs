@@ -116,9 +116,9 @@ public class UI_Boy : MonoBehaviour
     {
         // Index 1 of the outfit and hair image lists is the worn outfit (dressState 2). Anything
         // else uses the default, index 0.
-        sp2d[0].sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", XMLTableManager.boyTable[chIdx].DressNameImg[PData.boy[chIdx].dressState == 2 ? 1 : 0], true, "boy" + chIdx);
+        sp2d[0].sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", XMLTableManager.boyTable[chIdx].DressNameImg[PData.boy[chIdx].dressState == (int)Enums.ItemState.wearing ? 1 : 0], true, "boy" + chIdx);
         sp2d[2].sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", "eye_off", true, "boy" + chIdx);
-        sp2d[3].sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", XMLTableManager.boyTable[chIdx].HairNameImg[PData.boy[chIdx].dressState == 2 ? 1 : 0], true, "boy" + chIdx);
+        sp2d[3].sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", XMLTableManager.boyTable[chIdx].HairNameImg[PData.boy[chIdx].dressState == (int)Enums.ItemState.wearing ? 1 : 0], true, "boy" + chIdx);
 
         sp2d[0].MakePixelPerfect();
         sp2d[0].transform.localPosition = new Vector2(Constants.boyPartsPosTable[chIdx, 0, 0], Constants.boyPartsPosTable[chIdx, 0, 1]);
@@ -139,13 +139,13 @@ public class UI_Boy : MonoBehaviour
         // stay on.
         if (idx == 6)
         {
-            sp2d[3].sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", "hat_" + ( PData.boy[chIdx].dressState == 2 ? 2 : 1), true, "boy" + 0);
+            sp2d[3].sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", "hat_" + ( PData.boy[chIdx].dressState == (int)Enums.ItemState.wearing ? 2 : 1), true, "boy" + 0);
 
             sp2d[3].MakePixelPerfect();
         }
         else if( chIdx == 0)
         {
-            sp2d[3].sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", XMLTableManager.boyTable[chIdx].HairNameImg[PData.boy[chIdx].dressState == 2 ? 1 : 0], true, "boy" + 0);
+            sp2d[3].sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", XMLTableManager.boyTable[chIdx].HairNameImg[PData.boy[chIdx].dressState == (int)Enums.ItemState.wearing ? 1 : 0], true, "boy" + 0);
             sp2d[3].MakePixelPerfect();
         }
 
@@ -166,7 +166,7 @@ public class UI_Boy : MonoBehaviour
             }
             else if (chIdx == 3)
             {
-                sp2d[6].sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", "rabbit_" + (PData.boy[chIdx].dressState == 2 ? 2 : 1), true, "boy" + chIdx);
+                sp2d[6].sprite2D = UIManager.LoadAsset<Sprite>("image/char/boy/", "rabbit_" + (PData.boy[chIdx].dressState == (int)Enums.ItemState.wearing ? 2 : 1), true, "boy" + chIdx);
             }
 
             sp2d[6].MakePixelPerfect();
