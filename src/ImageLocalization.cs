@@ -91,10 +91,10 @@ public class ImageLocalization : MonoBehaviour
         /// 경로입력 형식 규칙 : 
         /// - 시스템언어(ex.EN, JP, TW) + "/"  + "파일명 확장자 제외"
         /// 파일의 기본경로는 : "LocalizationImage/ 이다."
-        string m_FolderType = string.Format("LocalizationImage/{0}/{1}", m_LanguageDir, imageFileName);
+        string m_ImagePath = string.Format("LocalizationImage/{0}/{1}", m_LanguageDir, imageFileName);
         // For example, "title" on a Japanese device loads LocalizationImage/JP/title from
         // Resources.
-        spriteImage.sprite2D = Resources.Load<Sprite>(m_FolderType);
+        spriteImage.sprite2D = Resources.Load<Sprite>(m_ImagePath);
 
     }
 
@@ -105,8 +105,7 @@ public class ImageLocalization : MonoBehaviour
     {
         // 1. 시스템 언어 받기
         string m_LanguageDir = string.Empty;
-        SystemLanguage systemLanguage = Application.systemLanguage;
-        switch (systemLanguage)
+        switch (Application.systemLanguage)
         {
             case SystemLanguage.Japanese:
                 m_LanguageDir = "JP";
