@@ -525,8 +525,7 @@ public class Scene_storyList : MonoBehaviour
                 {
                     UIManager.OpenPu("Panel_puPotionCheckDate");
                     string s;
-                    Enums.StyleTypeKor value = (Enums.StyleTypeKor)boyIdx;
-                    s = Localization.Get(value.ToString());
+                    s = Localization.Get(((Enums.StyleTypeKor)boyIdx).ToString());
 
                     GameObject.Find("puPCD_lbl").GetComponent<UILabel>().text = string.Format(Localization.Get("text4"), s);
 
