@@ -124,8 +124,8 @@ public class Scene_ingame : MonoBehaviour {
 		// player can only touch what the tutorial points at.
 		if (!PDataBase.isClearTutorial[0]) {
 			XMLTableManager.tutorialTable = XMLTableManager.Load<TutorialTable>();
-			foreach (UIScrollView a in sv) 
-				a.enabled = false;
+			foreach (UIScrollView scrollView in sv) 
+				scrollView.enabled = false;
 			GameObject.Find("showhide").GetComponent<BoxCollider>().enabled = false;
 		}
 		UIManagerBase<UIManager>.AudioPlayMusic(Constants.ingameBGM);
@@ -140,9 +140,9 @@ public class Scene_ingame : MonoBehaviour {
 		int cnt=0;
 		while (true) {
 			cnt++;
-			string[] ar = new string[]{"cat_angry","cat_curious","cat_gloomy","cat_soft"};
+			string[] catSounds = new string[]{"cat_angry","cat_curious","cat_gloomy","cat_soft"};
 			if (cnt%5 == 1)
-				UIManagerBase<UIManager>.AudioPlay(ar[Random.Range(0,4)]);
+				UIManagerBase<UIManager>.AudioPlay(catSounds[Random.Range(0,4)]);
 
 			int getBP = PData.cat.GetBP;
 			// While special buff 0 runs, cat BP is always doubled and no critical roll is made.
@@ -281,10 +281,10 @@ public class Scene_ingame : MonoBehaviour {
     /// Updates the lbl getBP.
     /// </summary>
 	void UpdateLblGetBP(){
-		foreach (UILabel a in lblGetBP0)
-			a.text = string.Format(Localization.Get("text27"), PData.cat.TimeSecAuto, PData.cat.GetBP);
-		foreach (UILabel a in lblGetBP1)
-			a.text = string.Format(Localization.Get("text28"), PData.GetBP);
+		foreach (UILabel lbl in lblGetBP0)
+			lbl.text = string.Format(Localization.Get("text27"), PData.cat.TimeSecAuto, PData.cat.GetBP);
+		foreach (UILabel lbl in lblGetBP1)
+			lbl.text = string.Format(Localization.Get("text28"), PData.GetBP);
 	}
 
     /// <summary>
@@ -317,13 +317,13 @@ public class Scene_ingame : MonoBehaviour {
     /// </summary>
     /// <param name="idx">Index.</param>
 	void UpdateBgBooster(int idx){
-		foreach (GameObject go in goBooster[idx]){
-			go.SetActive(true);
+		foreach (GameObject booster in goBooster[idx]){
+			booster.SetActive(true);
 			// The sprite is the table row of this subtype at position BoosterLv. Level n needs at
 			// least n+1 rows of that subtype. The tween delay staggers the five boosters by 0.2 s
 			// each.
-			go.GetComponentInChildren<UISprite>().spriteName = PData.boosterTable.Where(t=>t.subType==idx).ElementAt(PData.BoosterLv[idx]).nameImg;
-			go.GetComponentInChildren<TweenPosition>().delay = idx*0.2f;
+			booster.GetComponentInChildren<UISprite>().spriteName = PData.boosterTable.Where(t=>t.subType==idx).ElementAt(PData.BoosterLv[idx]).nameImg;
+			booster.GetComponentInChildren<TweenPosition>().delay = idx*0.2f;
 		}
 	}
 
@@ -489,8 +489,8 @@ public class Scene_ingame : MonoBehaviour {
 			}	
 		}else if (lastTabMain == 2) {
 			// On the potion tab each potion item evaluates its own hint.
-			foreach (UI_ShopPotionItem a in FindObjectsOfType<UI_ShopPotionItem>())
-				a.CheckPriceBtnAni();
+			foreach (UI_ShopPotionItem item in FindObjectsOfType<UI_ShopPotionItem>())
+				item.CheckPriceBtnAni();
 		}
 	}
 
@@ -1139,9 +1139,9 @@ public class Scene_ingame : MonoBehaviour {
 			else
 				cat.SetFace("cat_face0");
 
-			foreach(GameObject[] a in goBooster){
-				foreach (GameObject b in a){
-					b.GetComponentInChildren<TweenScale>().enabled = true;
+			foreach(GameObject[] boosters in goBooster){
+				foreach (GameObject booster in boosters){
+					booster.GetComponentInChildren<TweenScale>().enabled = true;
 				}
 			}
 			player.GetComponent<Animator>().PlayInFixedTime("girlAnimation");
