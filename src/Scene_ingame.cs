@@ -623,8 +623,7 @@ public class Scene_ingame : MonoBehaviour {
     /// Upgrades the potion.
     /// </summary>
 	void UpgradePotion(UI_ShopPotionItem spi){
-		Enums.ErrorCode ec = WealthInfo.CheckWealth(spi.tbl.PriceInfo[PData.potion[spi.idx].Lv], true, ToastNoBP);
-		if(ec == Enums.ErrorCode.S_OK){
+		if(WealthInfo.CheckWealth(spi.tbl.PriceInfo[PData.potion[spi.idx].Lv], true, ToastNoBP) == Enums.ErrorCode.S_OK){
 			int idx = int.Parse(spi.name);
 			
 			curPotion = spi.idx;
@@ -655,8 +654,7 @@ public class Scene_ingame : MonoBehaviour {
 			UIManager.OpenPu("Panel_puPotionShare","popup_new",0);
 			PotionTable tbl = PData.potion[curPotion].tbl;
 			UISprite sp = GameObject.Find("puPotionShare_spPotion").GetComponent<UISprite>();
-			Enums.StyleType style = (Enums.StyleType)tbl.style;
-			sp.spriteName = style.ToString()+(tbl.grade+1)+"_1";
+			sp.spriteName = ((Enums.StyleType)tbl.style).ToString()+(tbl.grade+1)+"_1";
 			GameObject.Find("puPotionShare_lblDesc").GetComponent<UILabel>().text = "[FFFF92]"+tbl.name+"[-]\n"+tbl.desc;
 			// Share ids for potions start at 41, one per potion index.
 			UIManager.snsShareInfo.idx = (Enums.SNSShareList)(41+curPotion);
@@ -1172,7 +1170,7 @@ public class Scene_ingame : MonoBehaviour {
 			// The lobby reads directIdx to jump to the current potion's style.
 			Scene_lobby.directIdx = PData.CurPotionData.tbl.style;
 		} else if (gui.name == "shelves") {
-			GameObject puShelves = UIManager.OpenPu("Panel_puShelves","popup_glass",0);
+			UIManager.OpenPu("Panel_puShelves","popup_glass",0);
 			SetPuShelvesName(idxLastShelves);
 		} else if (gui.name == "album") {
 			UIManager.LoadLevel(ACTION.ACTION_PUSH, UIManager.Scene.album, UIManager.Scene.none);
