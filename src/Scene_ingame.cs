@@ -114,7 +114,7 @@ public class Scene_ingame : MonoBehaviour {
 
 		// The automatic cat only runs once tutorial 0 is cleared. Before that, tutorial step 28
 		// starts it through SetTutorialUI.
-		if (PDataBase.isClearTutorial[0])
+		if (PDataBase.isClearTutorial[(int)Enums.Tutorial.main])
 			StartCoroutine("GetCatpawBP");
 
 		goBooster	 	= new GameObject[][]{goBooster0, goBooster1, goBooster2, goBooster3, goBooster4};
@@ -122,7 +122,7 @@ public class Scene_ingame : MonoBehaviour {
 		
 		// During the first tutorial, scroll views and the "showhide" collider are disabled so the
 		// player can only touch what the tutorial points at.
-		if (!PDataBase.isClearTutorial[0]) {
+		if (!PDataBase.isClearTutorial[(int)Enums.Tutorial.main]) {
 			XMLTableManager.tutorialTable = XMLTableManager.Load<TutorialTable>();
 			foreach (UIScrollView scrollView in sv) 
 				scrollView.enabled = false;
@@ -209,10 +209,10 @@ public class Scene_ingame : MonoBehaviour {
 				// Booster index 1 and cat paw index 4 are the upgrades the tutorial waits for
 				// before advancing.
 				switch (idx) {
-				case 0:
+				case (int)Enums.BoosterSubType.getBP:
 					UpdateLblGetBP();
 					break;
-				case 1:
+				case (int)Enums.BoosterSubType.criProb:
 					UIManager.NextTutorial();
 					break;
 				}
@@ -224,15 +224,15 @@ public class Scene_ingame : MonoBehaviour {
 				// Only these indices change what the BP labels, paw sprites or ball maximum show.
 				// Others need no refresh beyond UpdateItem.
 				switch (idx) {
-				case 0:
+				case (int)Enums.CatPawSubType.pawCnt:
 					UpdateLblGetBP();
 					SetCatpawSprite();
 					break;
-				case 1:
-				case 3:
+				case (int)Enums.CatPawSubType.timeSecAuto:
+				case (int)Enums.CatPawSubType.pawBP:
 					UpdateLblGetBP();
 					break;
-				case 4:
+				case (int)Enums.CatPawSubType.maxBP:
 					UpdateBallBP();
 					UIManager.NextTutorial();
 					break;
@@ -241,17 +241,17 @@ public class Scene_ingame : MonoBehaviour {
 				PData.UpgradeAccessory(idx);
 				
 				switch (idx) {
-				case 0:
+				case (int)Enums.AccessorySubType.getBP:
 					UpdateLblGetBP();
 					player.SetAccessory();
 					UpdateAccToggle(0);
 					break;
-				case 1:
+				case (int)Enums.AccessorySubType.pawBP:
 					UpdateLblGetBP();
 					player.SetAccessory();
 					UpdateAccToggle(1);
 					break;
-				case 2:
+				case (int)Enums.AccessorySubType.maxBP:
 					UpdateBallBP();
 					UpdateCatShelf();
 					break;
@@ -345,7 +345,7 @@ public class Scene_ingame : MonoBehaviour {
 		
 		StartCoroutine (StartAni ());
 
-		if(!PDataBase.isClearTutorial[0])
+		if(!PDataBase.isClearTutorial[(int)Enums.Tutorial.main])
 			NGUITools.AddChild(this.gameObject, Resources.Load<GameObject>("prefab/Panel_Tutorial"));
 
 		DeactPkgAllBtn();
@@ -390,7 +390,7 @@ public class Scene_ingame : MonoBehaviour {
 	void InitSpecialTab(){
 		// Tip text for tab 0 is the string row of type 5. OnClick uses type 5+idx for the other
 		// special tabs. Single throws if that row is missing or duplicated.
-		specialTabTip.text = XMLTableManager.stringTable.Single(t=>t.type==5).ment;
+		specialTabTip.text = XMLTableManager.stringTable.Single(t=>t.type==(int)Enums.StringTableType.specialItem0).ment;
 		for (int i=0; i<specialTabName.Length; i++)
 			specialTabName[i].text = XMLTableManager.specialItemTable[i+1].name;
 		for (int i=0; i<specialTabDesc.Length; i++)
@@ -418,7 +418,7 @@ public class Scene_ingame : MonoBehaviour {
 	void UpdateCatShelf(){
 		// Cat shelf art is picked by accessory 2's level, e.g. level 3 loads
 		// "image/catshelf/prop_3".
-		GameObject.Find("spCatShelf").GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite>("image/catshelf/prop_"+PData.AccLv[2]);
+		GameObject.Find("spCatShelf").GetComponent<UI2DSprite>().sprite2D = Resources.Load<Sprite>("image/catshelf/prop_"+PData.AccLv[(int)Enums.AccessorySubType.maxBP]);
 	}
 
 	/// <summary>
@@ -482,7 +482,7 @@ public class Scene_ingame : MonoBehaviour {
 				// Buttons already using "btn_p4_7" never get the hint.
 				if(goBtnAni[i].GetComponentInParent<UI_ShopUpgradeItem>() && 
 				   goBtnAni[i].GetComponentInParent<UI_ShopUpgradeItem>().sprite[1].GetComponent<UIButton>().normalSprite != "btn_p4_7" &&
-				   ulong.Parse(goBtnAni[i].GetComponentInParent<UI_ShopUpgradeItem>().tbl.priceValue) <= (ulong)((long)PDataBase.wealth[0].Value+PData.BallBP) )
+				   ulong.Parse(goBtnAni[i].GetComponentInParent<UI_ShopUpgradeItem>().tbl.priceValue) <= (ulong)((long)PDataBase.wealth[(int)WealthInfo.Type.BP].Value+PData.BallBP) )
 					goBtnAni[i].SetActive(true);
 				else
 					goBtnAni[i].SetActive(false);		
@@ -657,7 +657,7 @@ public class Scene_ingame : MonoBehaviour {
 			sp.spriteName = ((Enums.StyleType)tbl.style).ToString()+(tbl.grade+1)+"_1";
 			GameObject.Find("puPotionShare_lblDesc").GetComponent<UILabel>().text = "[FFFF92]"+tbl.name+"[-]\n"+tbl.desc;
 			// Share ids for potions start at 41, one per potion index.
-			UIManager.snsShareInfo.idx = (Enums.SNSShareList)(41+curPotion);
+			UIManager.snsShareInfo.idx = (Enums.SNSShareList)((int)Enums.SNSShareList.potion0+curPotion);
 			string styleKor = Localization.Get(((Enums.StyleTypeKor)tbl.style).ToString());
 			UIManager.snsShareInfo.ment = string.Format(StringTable.GetMent(Enums.StringTableType.snsPotion, 0), styleKor, Localization.Get(tbl.Grade.ToString()), tbl.name);
 		}else{
@@ -901,7 +901,7 @@ public class Scene_ingame : MonoBehaviour {
 	/// and the second call stops further popups.
 	/// </summary>
 	void OpenIntendBuffPu(){
-		if(!PDataBase.isClearTutorial[0])
+		if(!PDataBase.isClearTutorial[(int)Enums.Tutorial.main])
 			return;
 
 		GameObject.Find("Panel_puIntendBuff").transform.GetChild(0).gameObject.SetActive(true);
@@ -920,7 +920,7 @@ public class Scene_ingame : MonoBehaviour {
 	/// </summary>
 	IEnumerator OpenPuStory(){
 		yield return StartCoroutine(AniDrink());
-		if(PDataBase.isClearTutorial[0] && PDataBase.storyState[PData.CurPotionData.tbl.style, PData.StoryParse(PData.CurPotionData.tbl.grade, PData.CurPotionData.Lv)]!=2){
+		if(PDataBase.isClearTutorial[(int)Enums.Tutorial.main] && PDataBase.storyState[PData.CurPotionData.tbl.style, PData.StoryParse(PData.CurPotionData.tbl.grade, PData.CurPotionData.Lv)]!=2){
 			UIManagerBase<UIManager>.CameraInput(false);
 			yield return new WaitForSeconds(1);
 			UI_Mask4Boy ui = UIManager.OpenPu("Panel_puStory","popup_levelup",0).GetComponentInChildren<UI_Mask4Boy>();
@@ -1308,7 +1308,7 @@ public class Scene_ingame : MonoBehaviour {
 		} else if (gui.name.Contains ("tab")) {
 			// The toggle is ignored at tutorial steps 43 to 46 and 52 unless it is a potion-style
 			// toggle (group 2).
-			if(!PDataBase.isClearTutorial[0] && 
+			if(!PDataBase.isClearTutorial[(int)Enums.Tutorial.main] && 
    			   UI_Tutorial.idx == 43 && gui.GetComponent<UIToggle>().group!=2 || 
 			   UI_Tutorial.idx == 44 && gui.GetComponent<UIToggle>().group!=2 || 
 			   UI_Tutorial.idx == 45 && gui.GetComponent<UIToggle>().group!=2 ||
@@ -1339,7 +1339,7 @@ public class Scene_ingame : MonoBehaviour {
 					case 2:break;
 					case 3:break;
 				}
-				specialTabTip.text = XMLTableManager.stringTable.Single(t=>t.type==5+idx).ment;
+				specialTabTip.text = XMLTableManager.stringTable.Single(t=>t.type==(int)Enums.StringTableType.specialItem0+idx).ment;
 				
 			} else if (gui.GetComponent<UIToggle>().group == 4){
 				Debug.Log ("Why!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!");

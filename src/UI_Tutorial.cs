@@ -199,9 +199,9 @@ public class UI_Tutorial : MonoBehaviour
         }
         else if (gui.name == "clearTutorial") // scene 넘어가기 전에 튜토리얼을 다하면 clear
         {
-            if (!PDataBase.isClearTutorial[0])
+            if (!PDataBase.isClearTutorial[(int)Enums.Tutorial.main])
             {
-                PDataBase.ClearTutorial(0);
+                PDataBase.ClearTutorial((int)Enums.Tutorial.main);
             }
             Destroy(this.gameObject);
         }
