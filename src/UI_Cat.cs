@@ -173,9 +173,9 @@ public class UI_Cat : MonoBehaviour
 			spItem[3].GetComponent<UIButton>().normalSprite = spItem[3].spriteName;
 			// Accessory levels start at 1, so level 1 uses texture slot 0; tex0 and tex1 need as
 			// many entries as the top level.
-			int idx = PData.cat.catPawLv[4] - 1;
-			ball[1].material.SetTexture("_MainTex2", tex0[idx]);
-			ball[1].material.SetTexture("_MainTex3", tex1[idx]);
+			int texIdx = PData.cat.catPawLv[4] - 1;
+			ball[1].material.SetTexture("_MainTex2", tex0[texIdx]);
+			ball[1].material.SetTexture("_MainTex3", tex1[texIdx]);
 		}
 	}
 	

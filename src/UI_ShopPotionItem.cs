@@ -96,8 +96,8 @@ public class UI_ShopPotionItem : MonoBehaviour
             UpdateUpgradeBtn();
         }
 
-        string str = Localization.Get(((Enums.GradeType)grade).ToString(), true);
-        label[1].text = Localization.Get("text1", true) + ": " + str;
+        string gradeName = Localization.Get(((Enums.GradeType)grade).ToString(), true);
+        label[1].text = Localization.Get("text1", true) + ": " + gradeName;
        
         UpdateUI();
 

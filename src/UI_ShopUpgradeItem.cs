@@ -77,7 +77,7 @@ public class UI_ShopUpgradeItem : MonoBehaviour
         {
             // Accessories are priced in cash alone. Other types compare against the stored BP
             // plus PData.BallBP. priceValue must parse as an unsigned integer.
-            ani.gameObject.SetActive(ulong.Parse(tbl.priceValue) <= (ulong)(mainType == Enums.UpgradeMainType.accessory ? PDataBase.wealth[(int)FenbeNia.WealthInfo.Type.cash].Value : (ulong)((long)PDataBase.wealth[(int)FenbeNia.WealthInfo.Type.BP].Value + PData.BallBP)));
+            ani.gameObject.SetActive(ulong.Parse(tbl.priceValue) <= (mainType == Enums.UpgradeMainType.accessory ? PDataBase.wealth[(int)FenbeNia.WealthInfo.Type.cash].Value : (ulong)((long)PDataBase.wealth[(int)FenbeNia.WealthInfo.Type.BP].Value + PData.BallBP)));
         }
     }
 

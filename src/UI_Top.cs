@@ -80,8 +80,7 @@ public class UI_Top : MonoBehaviour
         // lists must line up.
         Instance.lblInfo[1].text = XMLTableManager.potionTable[PData.CurPotion].name;
 
-        string gradeStr = XMLTableManager.potionTable[PData.CurPotion].Grade.ToString();
-        Instance.lblInfo[2].text = Localization.Get(gradeStr, true);        
+        Instance.lblInfo[2].text = Localization.Get(XMLTableManager.potionTable[PData.CurPotion].Grade.ToString(), true);        
     }
 
 

@@ -52,8 +52,7 @@ public class UI_Tutorial : MonoBehaviour
 
     void Init()
     {
-        Scene_ingame ing = FindObjectOfType<Scene_ingame>();
-        if(ing) // 진입위치는 씬에 따라 다값이 됨
+        if(FindObjectOfType<Scene_ingame>()) // 진입위치는 씬에 따라 다값이 됨
         {
             idx = arrowIdx = -1; // Scene_ingame = -1, else는 클라 시작이 메인부터라고 가정
         }
