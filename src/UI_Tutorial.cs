@@ -52,8 +52,7 @@ public class UI_Tutorial : MonoBehaviour
 
     void Init()
     {
-        Scene_ingame ing = FindObjectOfType<Scene_ingame>();
-        if(ing) // 진입위치는 씬에 따라 다값이 됨
+        if(FindObjectOfType<Scene_ingame>()) // 진입위치는 씬에 따라 다값이 됨
         {
             idx = arrowIdx = -1; // Scene_ingame = -1, else는 클라 시작이 메인부터라고 가정
         }
@@ -199,9 +198,9 @@ public class UI_Tutorial : MonoBehaviour
         }
         else if (gui.name == "clearTutorial") // scene 넘어가기 전에 튜토리얼을 다하면 clear
         {
-            if (!PDataBase.isClearTutorial[0])
+            if (!PDataBase.isClearTutorial[(int)Enums.Tutorial.main])
             {
-                PDataBase.ClearTutorial(0);
+                PDataBase.ClearTutorial((int)Enums.Tutorial.main);
             }
             Destroy(this.gameObject);
         }
