@@ -657,7 +657,7 @@ public class Scene_ingame : MonoBehaviour {
 			sp.spriteName = ((Enums.StyleType)tbl.style).ToString()+(tbl.grade+1)+"_1";
 			GameObject.Find("puPotionShare_lblDesc").GetComponent<UILabel>().text = "[FFFF92]"+tbl.name+"[-]\n"+tbl.desc;
 			// Share ids for potions start at 41, one per potion index.
-			UIManager.snsShareInfo.idx = (Enums.SNSShareList)((int)Enums.SNSShareList.potion0+curPotion);
+			UIManager.snsShareInfo.idx = Enums.SNSShareList.potion0+curPotion;
 			string styleKor = Localization.Get(((Enums.StyleTypeKor)tbl.style).ToString());
 			UIManager.snsShareInfo.ment = string.Format(StringTable.GetMent(Enums.StringTableType.snsPotion, 0), styleKor, Localization.Get(tbl.Grade.ToString()), tbl.name);
 		}else{
