@@ -116,7 +116,7 @@ namespace FenbeNia
         private static Enums.ErrorCode CheckWealth(WealthInfo[] playerWI, WealthInfo targetWI, bool isSetWealth = false, Action<object> failureAct = null, Action<object> successAct = null)
         {
             // 현재 재화보다 소비재화가 많은 경우 => Error return
-            if ((ulong)((long)playerWI[targetWI.type].Value + ((targetWI.type == 0) ? PData.BallBP : 0)) < targetWI.Value)
+            if ((ulong)((long)playerWI[targetWI.type].Value + ((targetWI.type == (int)Type.BP) ? PData.BallBP : 0)) < targetWI.Value)
             {
                 if (failureAct != null) failureAct(null);
                 UnityEngine.Debug.LogWarning("[ PrinoTo F/W Log ] " + (WealthInfo.TypeKor)targetWI.type + Localization.Get("text195"));
@@ -130,7 +130,7 @@ namespace FenbeNia
                 // BP cost is taken from the stored amount beyond what BallBP covers, then BallBP
                 // is cleared; e.g. cost 100 with BallBP 30 deducts 70 from stored BP. A BallBP that
                 // covers the cost pays it alone.
-                if (targetWI.type == 0)
+                if (targetWI.type == (int)Type.BP)
                 {
                     ulong value = targetWI.Value - (ulong)PData.BallBP;
                     if (targetWI.Value > (ulong)PData.BallBP)
@@ -145,11 +145,11 @@ namespace FenbeNia
 
                     // The in-game scene is optional; its BP display is refreshed only when it is
                     // loaded.
-                    var sis_ingame = UnityEngine.Object.FindObjectOfType<Scene_ingame>();
-                    if (sis_ingame != null)
+                    var ingame = UnityEngine.Object.FindObjectOfType<Scene_ingame>();
+                    if (ingame != null)
                     {
-                        sis_ingame.UpdateBallBP();
-                        sis_ingame.cat.InitBP();
+                        ingame.UpdateBallBP();
+                        ingame.cat.InitBP();
                     }
                 }
                 else
