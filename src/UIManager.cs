@@ -374,7 +374,7 @@ public class UIManager : UIManagerBase<UIManager>
                 }
                 break;
 
-            case 5:
+            case (int)Enums.SpecialItemIdx.buffCat:
                 PData.BuySpecialItem(videoIdx);
                 Scene_ingame game_ = GameObject.FindObjectOfType<Scene_ingame>();
                 if (game_)
@@ -383,7 +383,7 @@ public class UIManager : UIManagerBase<UIManager>
                 }
                 break;
 
-            case 6:
+            case (int)Enums.SpecialItemIdx.buffPearl:
                 PData.BuySpecialItem(videoIdx);
                 Scene_ingame game__ = GameObject.FindObjectOfType<Scene_ingame>();
                 if (game__)
@@ -543,7 +543,7 @@ public class UIManager : UIManagerBase<UIManager>
             LoadLevel(BCSceneManager.ACTION.ACTION_INSERT, Scene.prolog, Scene.main);
             return;
         }
-        if (!PDataBase.isClearTutorial[0])
+        if (!PDataBase.isClearTutorial[(int)Enums.Tutorial.main])
         {
             LoadLevel(BCSceneManager.ACTION.ACTION_INSERT, Scene.ingame, Scene.main);
             return;
@@ -668,7 +668,7 @@ public class UIManager : UIManagerBase<UIManager>
         }
         else if (gui.name == "close")
         {
-            if (!PDataBase.isClearTutorial[0] && UIManager.IsSceneAtLastIdx(Scene.ingame))
+            if (!PDataBase.isClearTutorial[(int)Enums.Tutorial.main] && UIManager.IsSceneAtLastIdx(Scene.ingame))
             {
                 return;
             }
@@ -705,7 +705,7 @@ public class UIManager : UIManagerBase<UIManager>
         }
         else if (gui.name.Contains("videoAD"))
         {
-            if (!PDataBase.isClearTutorial[0] && UIManager.IsSceneAtLastIdx(Scene.ingame))
+            if (!PDataBase.isClearTutorial[(int)Enums.Tutorial.main] && UIManager.IsSceneAtLastIdx(Scene.ingame))
             {
                 return;
             }
@@ -792,15 +792,15 @@ public class UIManager : UIManagerBase<UIManager>
 
         switch (idx)
         {
-            case 0:
+            case (int)Enums.WealthEvent.rec_kkoTalk:
                 print("rec kko talk");
                 break;
 
-            case 1:
+            case (int)Enums.WealthEvent.rec_kkoStory:
                 print("rec kko story");
                 break;
 
-            case 3:
+            case (int)Enums.WealthEvent.rec_twitter:
                 print("rec twitter :: twitterclickflag : " + twitterClickFlag);
                 if (twitterClickFlag == true)
                 {
@@ -811,14 +811,14 @@ public class UIManager : UIManagerBase<UIManager>
                 Singleton<BasePermissionChecker>.Instance.PermissionCheckTwitter2();
                 break;
 
-            case 4:
+            case (int)Enums.WealthEvent.sub_kkoStory:
                 print("subscribe kko story");
                 snsURL = "https://story.kakao.com/ch/examplestudio";
                 wealth = Enums.WealthEvent.sub_kkoStory;
                 SNSPopup(Localization.Get(""));
                 break;
 
-            case 5:
+            case (int)Enums.WealthEvent.sub_facebook:
                 print("subscribe facebook");
                 switch (Application.systemLanguage)
                 {
@@ -839,21 +839,21 @@ public class UIManager : UIManagerBase<UIManager>
                 SNSPopup(Localization.Get("SNS_Facebook_Popup_Ment"));
                 break;
 
-            case 6:
+            case (int)Enums.WealthEvent.sub_twitter:
                 print("subscribe twitter");
                 snsURL = "https://twitter.com/examplestudio_us";
                 wealth = Enums.WealthEvent.sub_twitter;
                 SNSPopup(Localization.Get("SNS_Twitter_Popup_Ment"));
                 break;
 
-            case 7:
+            case (int)Enums.WealthEvent.kkoYellow:
                 print("add kko yellow");
                 snsURL = "http://plus.kakao.com/home/@examplestudio";
                 wealth = Enums.WealthEvent.kkoYellow;
                 SNSPopup(Localization.Get(""));
                 break;
 
-            case 8:
+            case (int)Enums.WealthEvent.sub_youtube:
                 print("subscribe Youtube");
                 switch (Application.systemLanguage)
                 {
@@ -869,14 +869,14 @@ public class UIManager : UIManagerBase<UIManager>
                 SNSPopup(Localization.Get("SNS_Youtube_Popup_Ment"));
                 break;
 
-            case 9:
+            case (int)Enums.WealthEvent.sub_instagram:
                 print("subscribe Instagram");
                 snsURL = "https://www.instagram.com/examplestudio_tw";
                 wealth = Enums.WealthEvent.sub_instagram;
                 SNSPopup(Localization.Get("SNS_Instar_Popup_Ment"));
                 break;
 
-            case 10:
+            case (int)Enums.WealthEvent.sub_tumblr:
                 print("subscribe tumblr");
                 snsURL = "https://examplestudio-blog.example/";
                 wealth = Enums.WealthEvent.sub_tumblr;
