@@ -963,7 +963,7 @@ public class UIManager : UIManagerBase<UIManager>
     public static void PlayDressSoundParticle(GameObject particle)
     {
         AudioPlay("change_look");
-        Instantiate(particle, (Vector2)new Vector2(0f , .2f), Quaternion.identity);
+        Instantiate(particle, new Vector2(0f , .2f), Quaternion.identity);
     }
 
     public static GameObject OpenPu(string resPathOrName, string sfx = null, int type = 0, object o = null)

@@ -186,7 +186,7 @@ namespace FenbeNia
 
         public static GameObject AddChildParticle(GameObject parent, GameObject prefab, Vector3 localScale)
         {
-            GameObject go = Instantiate<GameObject>(prefab) as GameObject;
+            GameObject go = Instantiate<GameObject>(prefab);
             if (go != null && parent != null)
             {
                 Transform trans = go.transform;
