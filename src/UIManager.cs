@@ -927,8 +927,7 @@ public class UIManager : UIManagerBase<UIManager>
     public void SetValueChange(UISlider slider)
     {
         EventDelegate eventHandler = new EventDelegate(this, "OnValueChange");
-        EventDelegate.Parameter p = new EventDelegate.Parameter(slider.gameObject);
-        eventHandler.parameters[0] = p;
+        eventHandler.parameters[0] = new EventDelegate.Parameter(slider.gameObject);
         slider.onChange.Add(eventHandler);
     }
 
