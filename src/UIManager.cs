@@ -515,7 +515,7 @@ public class UIManager : UIManagerBase<UIManager>
     }
 
     private string snsURL;
-    Enums.WealthEvent wealth;
+    Enums.WealthEvent wealthEvent;
     #endregion
 
     #region AssetBundle
@@ -595,12 +595,12 @@ public class UIManager : UIManagerBase<UIManager>
         ;
     }
 
-    public void OnSceneChangeStart(string obj)
+    public void OnSceneChangeStart(string sceneName)
     {
         PrinoToSingletonGameObject<UIFramework>.Instance.AniFadeIn(false, 0.5f);
     }
 
-    public void OnSceneChangeEnd(string obj)
+    public void OnSceneChangeEnd(string sceneName)
     {
         PrinoToSingletonGameObject<UIFramework>.Instance.AniFadeIn(true, 0.5f);
     }
@@ -814,7 +814,7 @@ public class UIManager : UIManagerBase<UIManager>
             case (int)Enums.WealthEvent.sub_kkoStory:
                 print("subscribe kko story");
                 snsURL = "https://story.kakao.com/ch/examplestudio";
-                wealth = Enums.WealthEvent.sub_kkoStory;
+                wealthEvent = Enums.WealthEvent.sub_kkoStory;
                 SNSPopup(Localization.Get(""));
                 break;
 
@@ -835,21 +835,21 @@ public class UIManager : UIManagerBase<UIManager>
                         break;
                 }
 
-                wealth = Enums.WealthEvent.sub_facebook;
+                wealthEvent = Enums.WealthEvent.sub_facebook;
                 SNSPopup(Localization.Get("SNS_Facebook_Popup_Ment"));
                 break;
 
             case (int)Enums.WealthEvent.sub_twitter:
                 print("subscribe twitter");
                 snsURL = "https://twitter.com/examplestudio_us";
-                wealth = Enums.WealthEvent.sub_twitter;
+                wealthEvent = Enums.WealthEvent.sub_twitter;
                 SNSPopup(Localization.Get("SNS_Twitter_Popup_Ment"));
                 break;
 
             case (int)Enums.WealthEvent.kkoYellow:
                 print("add kko yellow");
                 snsURL = "http://plus.kakao.com/home/@examplestudio";
-                wealth = Enums.WealthEvent.kkoYellow;
+                wealthEvent = Enums.WealthEvent.kkoYellow;
                 SNSPopup(Localization.Get(""));
                 break;
 
@@ -865,21 +865,21 @@ public class UIManager : UIManagerBase<UIManager>
                         snsURL = "https://www.youtube.com/channel/EXAMPLE_CHANNEL_US";
                         break;
                 }
-                wealth = Enums.WealthEvent.sub_youtube;
+                wealthEvent = Enums.WealthEvent.sub_youtube;
                 SNSPopup(Localization.Get("SNS_Youtube_Popup_Ment"));
                 break;
 
             case (int)Enums.WealthEvent.sub_instagram:
                 print("subscribe Instagram");
                 snsURL = "https://www.instagram.com/examplestudio_tw";
-                wealth = Enums.WealthEvent.sub_instagram;
+                wealthEvent = Enums.WealthEvent.sub_instagram;
                 SNSPopup(Localization.Get("SNS_Instar_Popup_Ment"));
                 break;
 
             case (int)Enums.WealthEvent.sub_tumblr:
                 print("subscribe tumblr");
                 snsURL = "https://examplestudio-blog.example/";
-                wealth = Enums.WealthEvent.sub_tumblr;
+                wealthEvent = Enums.WealthEvent.sub_tumblr;
                 SNSPopup(Localization.Get("SNS_Tumblr_Popup_Ment"));
                 break;
         }
@@ -894,12 +894,12 @@ public class UIManager : UIManagerBase<UIManager>
     private void SNSOnClickPopup(object o)
     {
         Application.OpenURL(snsURL);
-        PDataBase.ClearWealthEvent((int)wealth, 0);
+        PDataBase.ClearWealthEvent((int)wealthEvent, 0);
     }
 
     private void SNSPopup(string ment)
     {
-        if (PDataBase.isClearWealthEvent[(int)wealth] == false)
+        if (PDataBase.isClearWealthEvent[(int)wealthEvent] == false)
         {
             PrinoToSingletonGameObject<UIFramework>.Instance.OpenPopup(ment, null, UIFramework.ButtonType.two, SNSOnClickPopup);
         }
@@ -1045,12 +1045,12 @@ public class UIManager : UIManagerBase<UIManager>
     {
         UILabel lbl = item.GetComponent<UILabel>();
         ulong srcValue = ulong.Parse(lbl.text, System.Globalization.NumberStyles.AllowThousands);
-        float production = Value - srcValue;
-        double div = Math.Ceiling(production / 10);
+        float difference = Value - srcValue;
+        double div = Math.Ceiling(difference / 10);
 
         while (srcValue + div < Value)
         {
-            if (production > 0)
+            if (difference > 0)
             {
                 lbl.text = (srcValue + div).ToString("n0");
             }
@@ -1058,7 +1058,7 @@ public class UIManager : UIManagerBase<UIManager>
             {
                 lbl.text = (srcValue - div).ToString("n0");
             }
-            div += Math.Ceiling(production / 10);
+            div += Math.Ceiling(difference / 10);
 			yield return new WaitForSeconds(0.09f);
 
             if (PDataBase.wealth[type].Value != Value)
