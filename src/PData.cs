@@ -40,8 +40,8 @@ public partial class PData : PDataBase {
     #endregion
 
     //LocalData - SubData
-    public static IEnumerable<ShopUpgradeTable> boosterTable = XMLTableManager.shopUpgradeTable.Where(t => t.mainType == 0);
-    public static IEnumerable<ShopUpgradeTable> accTable = XMLTableManager.shopUpgradeTable.Where(t => t.mainType == 2);
+    public static IEnumerable<ShopUpgradeTable> boosterTable = XMLTableManager.shopUpgradeTable.Where(t => t.mainType == (int)UpgradeMainType.booster);
+    public static IEnumerable<ShopUpgradeTable> accTable = XMLTableManager.shopUpgradeTable.Where(t => t.mainType == (int)UpgradeMainType.accessory);
 
     /// <summary>
     /// Runs Init once on first use of PData, so every static field is loaded before any property
@@ -103,20 +103,20 @@ public partial class PData : PDataBase {
         get {
             // The booster level is the position within the subtype-0 rows, so level 0 is the first
             // row; a level past the last row throws.
-            int baseBP = int.Parse(boosterTable.Where(t => t.subType == 0).ElementAt(BoosterLv[0]).value);
+            int baseBP = int.Parse(boosterTable.Where(t => t.subType == (int)BoosterSubType.getBP).ElementAt(BoosterLv[0]).value);
             // Accessory value is a percent bonus truncated to int, then 1.5x when the wing is
             // owned. Example: base 100, accessory 25 gives 125, and 187 with the wing.
-            return (int)((baseBP + (int)(baseBP * (int.Parse(accTable.Where(t => t.subType == 0).ElementAt(AccLv[0]).value) / 100F))) * ((int)WingState != 0 ? 1.5f : 1));
+            return (int)((baseBP + (int)(baseBP * (int.Parse(accTable.Where(t => t.subType == (int)AccessorySubType.getBP).ElementAt(AccLv[0]).value) / 100F))) * ((int)WingState != 0 ? 1.5f : 1));
         }
     }
 
     public static int CriProb {
         // Table values are scaled by 10 and truncated, so 2.5 becomes 25.
-        get { return (int)(float.Parse(boosterTable.Where(t => t.subType == 1).ElementAt(BoosterLv[1]).value) * 10f); }
+        get { return (int)(float.Parse(boosterTable.Where(t => t.subType == (int)BoosterSubType.criProb).ElementAt(BoosterLv[1]).value) * 10f); }
     }
 
     public static float FeverTime {
-        get { return float.Parse(boosterTable.Where(t => t.subType == 2).ElementAt(BoosterLv[2]).value); }
+        get { return float.Parse(boosterTable.Where(t => t.subType == (int)BoosterSubType.feverTime).ElementAt(BoosterLv[2]).value); }
     }
 
     /// <summary>
@@ -125,8 +125,8 @@ public partial class PData : PDataBase {
     public static int[] EventProb {
         get {
             return new int[] {
-            (int)(float.Parse(boosterTable.Where(t => t.subType == 3).ElementAt(BoosterLv[3]).value) * 10f),
-            (int)(float.Parse(boosterTable.Where(t => t.subType == 4).ElementAt(BoosterLv[4]).value) * 10f)
+            (int)(float.Parse(boosterTable.Where(t => t.subType == (int)BoosterSubType.feverProb).ElementAt(BoosterLv[3]).value) * 10f),
+            (int)(float.Parse(boosterTable.Where(t => t.subType == (int)BoosterSubType.blessProb).ElementAt(BoosterLv[4]).value) * 10f)
         };
         }
     }
@@ -459,7 +459,7 @@ public partial class PData : PDataBase {
     }
 
     public static void SetAlbumReward(int idx) { //idx: page
-        AddWealth((ulong)XMLTableManager.constantsTable[5].Value, WealthInfo.Type.cash);
+        AddWealth((ulong)XMLTableManager.constantsTable[(int)ConstantsTableType.rewardAlbum].Value, WealthInfo.Type.cash);
         albumReward[idx] = true;
         ES2.Save<bool>(albumReward, PDataBase.DataKey.ES2ID_pData_albumReward);
     }
