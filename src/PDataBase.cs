@@ -593,7 +593,7 @@ public class PDataBase
         isClearWealthEvent[idx] = true;
         ES2.Save(isClearWealthEvent, DataKey.ES2ID_pDataBase_isClearWealthEvent);
 
-        wealth[1].AddValue((ulong)XMLTableManager.constantsTable[1].Value);
+        wealth[(int)WealthInfo.Type.cash].AddValue((ulong)XMLTableManager.constantsTable[(int)ConstantsTableType.rewardEvent].Value);
     }
 
     public static void SetDailyReward()
@@ -604,7 +604,7 @@ public class PDataBase
 
         DailyReward = serverTime;
         WealthInfo.Type wi = WealthInfo.Type.cash;
-        wealth[(int)wi].AddValue((ulong)XMLTableManager.constantsTable[0].Value);
+        wealth[(int)wi].AddValue((ulong)XMLTableManager.constantsTable[(int)ConstantsTableType.rewardDaily].Value);
         UIManager.AudioPlay(Constants.mainSFXWealth[(int)wi]);
         UnityAdCnt = 0;
     }
@@ -660,7 +660,7 @@ public class PDataBase
 
         // Reports a first-time event only for state value 2. Story indices 3, 7 and 11 have their
         // own labels. Other indices map to episode and part, for example 5 becomes "ep.2-2".
-        if (storyState[(int)chrIdx, storyIdx] == 2)
+        if (storyState[(int)chrIdx, storyIdx] == (int)StoryState.read)
         {
             switch (storyIdx)
             {
@@ -735,7 +735,7 @@ public class PDataBase
         // payout.
         if (state == SNSShareState.reward)
         {
-            AddWealth((ulong)XMLTableManager.constantsTable[((int)shareIdx >= 20) ? 3 : 4].Value, WealthInfo.Type.cash);
+            AddWealth((ulong)XMLTableManager.constantsTable[((int)shareIdx >= (int)SNSShareList.pDress_0_0) ? (int)ConstantsTableType.rewardSnsImgShare : (int)ConstantsTableType.rewardSnsImgShareIllust].Value, WealthInfo.Type.cash);
         }
 
         isSNSShare[(int)shareIdx, (int)snsType, (int)state] = true;
