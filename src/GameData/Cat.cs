@@ -23,32 +23,32 @@ namespace GameData
 
         public virtual float PawCnt
         {
-            get { return float.Parse(catPawTable.Where(t => t.subType == 0).ElementAt(catPawLv[0]).value); }
+            get { return float.Parse(catPawTable.Where(t => t.subType == (int)Enums.CatPawSubType.pawCnt).ElementAt(catPawLv[0]).value); }
         }
 
         public virtual float TimeSecAuto
         {
-            get { return float.Parse(catPawTable.Where(t => t.subType == 1).ElementAt(catPawLv[1]).value); }
+            get { return float.Parse(catPawTable.Where(t => t.subType == (int)Enums.CatPawSubType.timeSecAuto).ElementAt(catPawLv[1]).value); }
         }
 
         public virtual int CriProb
         {
             // The table value times ten, truncated; 2.5 gives 25.
-            get { return (int)(float.Parse(catPawTable.Where(t => t.subType == 2).ElementAt(catPawLv[2]).value) * 10f); }
+            get { return (int)(float.Parse(catPawTable.Where(t => t.subType == (int)Enums.CatPawSubType.criProb).ElementAt(catPawLv[2]).value) * 10f); }
         }
 
         public virtual int PawBP
         {
-            get { return int.Parse(catPawTable.Where(t => t.subType == 3).ElementAt(catPawLv[3]).value); }
+            get { return int.Parse(catPawTable.Where(t => t.subType == (int)Enums.CatPawSubType.pawBP).ElementAt(catPawLv[3]).value); }
         }
 
         public virtual int MaxBP
         {
             get 
             {
-                int maxBP = int.Parse(catPawTable.Where(t => t.subType == 4).ElementAt(catPawLv[4]).value);
+                int maxBP = int.Parse(catPawTable.Where(t => t.subType == (int)Enums.CatPawSubType.maxBP).ElementAt(catPawLv[4]).value);
                 // Adds the accessory percentage for slot 2. Base 200 at 15 gives 200 + 30 = 230.
-                return maxBP + (int)(maxBP * (int.Parse(PData.accTable.Where(t => t.subType == 2).ElementAt(PData.AccLv[2]).value) / 100f));
+                return maxBP + (int)(maxBP * (int.Parse(PData.accTable.Where(t => t.subType == (int)Enums.AccessorySubType.maxBP).ElementAt(PData.AccLv[2]).value) / 100f));
             }
         }
 
@@ -62,7 +62,7 @@ namespace GameData
 
                 int gBP = (int)(PawBP * PawCnt) + specialItemValue;
                 // Accessory slot 1 adds a percentage on the total, truncated.
-                return gBP + (int)(gBP * (int.Parse(PData.accTable.Where(t => t.subType == 1).ElementAt(PData.AccLv[1]).value) / 100f));
+                return gBP + (int)(gBP * (int.Parse(PData.accTable.Where(t => t.subType == (int)Enums.AccessorySubType.pawBP).ElementAt(PData.AccLv[1]).value) / 100f));
             }
         }
 
