@@ -71,7 +71,7 @@ namespace GameData
                 // Lines for this character have type 9 + idx. The line shown is nextEpisode, or
                 // the one after it once story slot 14 is completed. Max keeps the -1 default at
                 // index 0.
-                return XMLTableManager.stringTable.Where(t => t.type == (int)(9 + idx)).ElementAt(Mathf.Max(0, nextEpisode + (PDataBase.storyState[idx, 14] == (int)Enums.StoryState.read ? 1 : 0))).ment;
+                return XMLTableManager.stringTable.Where(t => t.type == (int)Enums.StringTableType.boyChoice0 + idx).ElementAt(Mathf.Max(0, nextEpisode + (PDataBase.storyState[idx, 14] == (int)Enums.StoryState.read ? 1 : 0))).ment;
             }
         }
 
