@@ -50,18 +50,18 @@ namespace GameData
             Lv++;
             PData.SavePotion();
 
-            // num is this potion's story slot for the new level, within its character's row.
-            int num = PData.StoryParse(tbl.grade, Lv);
-            if (PDataBase.storyState[tbl.style, num] == 0)
+            // storyIdx is this potion's story slot for the new level, within its character's row.
+            int storyIdx = PData.StoryParse(tbl.grade, Lv);
+            if (PDataBase.storyState[tbl.style, storyIdx] == (int)Enums.StoryState.closed)
             {
                 // Slots 3, 7 and 11 are skipped when looking for the previous episode, so 4 checks
                 // 2.
-                int prevnum = (num - 1 == 3 || num - 1 == 7 || num - 1 == 11) ? num - 2 : num - 1;
+                int prevStoryIdx = (storyIdx - 1 == 3 || storyIdx - 1 == 7 || storyIdx - 1 == 11) ? storyIdx - 2 : storyIdx - 1;
                 // A slot opens only if it is the first one or the previous one is completed.
                 // Otherwise the flag tells the game an earlier story is unread.
-                if (num == 0 || (num != 0 && PDataBase.storyState[tbl.style, prevnum] == (int)Enums.StoryState.read))
+                if (storyIdx == 0 || (storyIdx != 0 && PDataBase.storyState[tbl.style, prevStoryIdx] == (int)Enums.StoryState.read))
                 {
-                    PDataBase.UpdateStoryState((Enums.ChrList)tbl.Style, num, Enums.StoryState.opened);
+                    PDataBase.UpdateStoryState((Enums.ChrList)tbl.Style, storyIdx, Enums.StoryState.opened);
                     // Goes through the setter, which saves the boy record.
                     PData.boy[tbl.style].nextEpisode = PData.boy[tbl.style].nextEpisode + 1;
                     Scene_ingame.nonReadPrevStory = false;
@@ -81,7 +81,7 @@ namespace GameData
         {
             // Grants the cash reward from constants row 3 on every call; share does not block
             // repeats.
-            PDataBase.AddWealth((ulong)XMLTableManager.constantsTable[3].Value, WealthInfo.Type.cash);
+            PDataBase.AddWealth((ulong)XMLTableManager.constantsTable[(int)Enums.ConstantsTableType.rewardSnsImgShare].Value, WealthInfo.Type.cash);
             share = true;
             PData.SavePotion();
         }
