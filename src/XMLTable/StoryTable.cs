@@ -36,7 +36,7 @@ namespace XMLTable
         /// </summary>
         public virtual int Pos
         {
-            get { int tmpI = 0; int.TryParse(pos, out tmpI); return tmpI; }
+            get { int.TryParse(pos, out int parsedPos); return parsedPos; }
         }
         public virtual string name { get; set; }
         public virtual string line0 { get; set; }
