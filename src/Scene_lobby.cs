@@ -288,13 +288,13 @@ public class Scene_lobby : MonoBehaviour
 
 		// Sums SP from the next level to level 4 for the bundle, e.g. owning 1 of 4 adds the SP of
 		// rows 1, 2 and 3.
-		int price = 0;
+		int totalSp = 0;
 		for (int i = PData.DressLv[lastBtnIdx]; i < 4; i++)
 		{
-			price += listDressTable.ElementAt(i).SP;
+			totalSp += listDressTable.ElementAt(i).SP;
 		}
 		puStyleUp_lblLast[0].text = listDressTable.ElementAt(3).name;
-		puStyleUp_lblLast[1].text = "+" + price;
+		puStyleUp_lblLast[1].text = "+" + totalSp;
 		puStyleUp_lblLast[2].text = listDressTable.ElementAt(PData.DressLv[lastBtnIdx]).bundlePrice;
 		puStyleUp_lblLast[3].text = listDressTable.ElementAt(PData.DressLv[lastBtnIdx]).salePrice;
 		spDress = Resources.Load<Sprite>("image/char/player/s_g" + (lastBtnIdx + 1) + "_" + (StyleType)lastBtnIdx + "_" + 4);
@@ -516,7 +516,7 @@ public class Scene_lobby : MonoBehaviour
 			DressTable dressTable = listDressTable.ElementAt(PData.DressLv[lastBtnIdx]);
 			DressTable dressTableMax = listDressTable.ElementAt(3);
 
-			int price = 0;
+			int totalSp = 0;
 			// Adds SP only for levels above those owned, matching the bundle sum shown in the
 			// popup.
 			foreach (DressTable table in listDressTable)
@@ -524,7 +524,7 @@ public class Scene_lobby : MonoBehaviour
 				if (table.lv <= PData.DressLv[lastBtnIdx])
 					continue;
 
-				price += table.SP;
+				totalSp += table.SP;
 			}
 
 			if (WealthInfo.CheckWealth(dressTable.SalePriceInfo, true) == ErrorCode.S_OK)
@@ -544,7 +544,7 @@ public class Scene_lobby : MonoBehaviour
 				OpenSnsShare(true);
 				UIManager.snsShareInfo.idx = SNSShareList.pDress_0_0 + (lastBtnIdx * 4 + dressTableMax.lv - 1);
 				string name = Localization.Get(((StyleTypeKor)lastBtnIdx).ToString());
-				UIManager.snsShareInfo.ment = string.Format(StringTable.GetMent(StringTableType.snsPDress), name, dressTableMax.lv, price);
+				UIManager.snsShareInfo.ment = string.Format(StringTable.GetMent(StringTableType.snsPDress), name, dressTableMax.lv, totalSp);
 
 				UpdateSlider(lastBtnIdx);
 
@@ -612,7 +612,7 @@ public class Scene_lobby : MonoBehaviour
 				InitTab1();
 				OpenSnsShare(false);
 
-                PDataBase.ShareSNS((SNSShareList)(SNSShareList.bDress_0 + lastBtnIdx), SNSType.twitter, SNSShareState.show);
+                PDataBase.ShareSNS(SNSShareList.bDress_0 + lastBtnIdx, SNSType.twitter, SNSShareState.show);
 			}
 			else
 			{
