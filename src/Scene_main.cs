@@ -187,8 +187,7 @@ public class Scene_main : MonoBehaviour {
 
     void Onfailed(string code, string des)
     {
-        string look = string.Format("{0}\n", des);
-        Debug.Log(look);
+        Debug.Log(string.Format("{0}\n", des));
         Debug.Log("===========errorCode : " + code);
         // The message is looked up by key, so a code like "E12" shows the text of "ERROR_E12".
         PrinoToSingletonGameObject<UIFramework>.Instance.OpenPopup(Localization.Get(string.Format("ERROR_{0}", code)), "Notice", UIFramework.ButtonType.one);
