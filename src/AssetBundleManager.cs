@@ -11,10 +11,10 @@ using Object = UnityEngine.Object;
 public class AssetBundleManager : Singleton<AssetBundleManager>
 {
     /// <summary>
-    /// f is one package's progress from 0 to 1, index its 1-based number, totalSize the package
+    /// progress is one package's progress from 0 to 1, index its 1-based number, totalSize the package
     /// count.
     /// </summary>
-    public delegate void OnDownLoadProgress(float f, int index, int totalSize);
+    public delegate void OnDownLoadProgress(float progress, int index, int totalSize);
     public delegate void OnDownLoadNotification(bool isSuccess);
 
     public OnDownLoadProgress downloadProgress { get; set; }
@@ -224,8 +224,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
                 continue;
             }
 
-            AssetBundle assetBundle = item.Value;
-            Object o = assetBundle.LoadAsset(name, type);
+            Object o = item.Value.LoadAsset(name, type);
             if (o != null)
             {
                 return o;
@@ -251,8 +250,7 @@ public class AssetBundleManager : Singleton<AssetBundleManager>
     {
         foreach (var item in assetPool)
         {
-            var value = item.Value;
-            value.Unload(false);
+            item.Value.Unload(false);
         }
         this.assetPool.Clear();
     }

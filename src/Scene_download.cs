@@ -130,7 +130,7 @@ public class Scene_download : MonoBehaviour
             lblPotionDesc.text = PData.potion[randomSpriteNum].tbl.desc;
 
             // 츄르의 말
-            var strTable = XMLTableManager.stringTable.Where(t => t.type == 28);
+            var strTable = XMLTableManager.stringTable.Where(t => t.type == (int)Enums.StringTableType.catMent);
             // Picks one random row of type 28; if the table has none, ElementAt throws.
             lblCatMent.text = strTable.ElementAt(Random.Range(0, strTable.Count())).ment;
 
@@ -191,8 +191,8 @@ public class Scene_download : MonoBehaviour
 
     IEnumerator CatpawPress()
     {
-        string[] ar = { "cat_angry", "cat_curious", "cat_gloomy", "cat_soft" };
-        UIManager.AudioPlay(ar[Random.Range(0, 4)]);
+        string[] catSounds = { "cat_angry", "cat_curious", "cat_gloomy", "cat_soft" };
+        UIManager.AudioPlay(catSounds[Random.Range(0, 4)]);
         // Shows the paws one at a time, 0.05 s apart. Each paw's fade tween is turned off first so
         // it stays fully opaque.
         for(int i = 0; i < trCatpawParent.childCount; i++)
@@ -235,11 +235,11 @@ public class Scene_download : MonoBehaviour
     /// <summary>
     /// AB파일 다운로드 프로그래스
     /// </summary>
-    /// <param name="f"></param>
-    void onDownLoadProgress(float f, int index, int totalSize)
+    /// <param name="progress"></param>
+    void onDownLoadProgress(float progress, int index, int totalSize)
     {
-        // f goes straight into the slider, so it is taken to be in the 0..1 range.
-        bar.value = f;
+        // progress goes straight into the slider, so it is taken to be in the 0..1 range.
+        bar.value = progress;
         lblCnt.text = index + "/" + totalSize;
     }
 
