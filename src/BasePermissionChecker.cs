@@ -18,9 +18,9 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
     /// </summary>
     public void PermissionCheckTNK()
     {
-        int info = PlayerPrefs.GetInt("ES2ID_pData_Permission_CheckKey1");
+        int permissionAsked = PlayerPrefs.GetInt("ES2ID_pData_Permission_CheckKey1");
 
-        if (info > 0) // 권한확인,허용.
+        if (permissionAsked > 0) // 권한확인,허용.
         {
             BecomeOfferwallAds.Instance.ShowOfferwall1();
         }
@@ -46,9 +46,9 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
 
     public void PermissionCheckAdPopcorn()
     {
-        int info = PlayerPrefs.GetInt("ES2ID_pData_Permission_CheckKey2");
+        int permissionAsked = PlayerPrefs.GetInt("ES2ID_pData_Permission_CheckKey2");
 
-        if (info > 0)
+        if (permissionAsked > 0)
         {
             BecomeOfferwallAds.Instance.ShowOfferwall3();
         }
@@ -69,9 +69,9 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
 
     public void PermissionCheckNAS()
     {
-        int info = PlayerPrefs.GetInt("ES2ID_pData_Permission_CheckKey3");
+        int permissionAsked = PlayerPrefs.GetInt("ES2ID_pData_Permission_CheckKey3");
 
-        if (info > 0)
+        if (permissionAsked > 0)
         {
             BecomeOfferwallAds.Instance.ShowOfferwall4();
         }
@@ -94,9 +94,9 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
     {
         // Uses the same key as PermissionCheckTwitter2, so accepting the popup in either flow
         // skips it in the other.
-        int info = PlayerPrefs.GetInt("ES2ID_pData_Permission_CheckKey4");
+        int permissionAsked = PlayerPrefs.GetInt("ES2ID_pData_Permission_CheckKey4");
 
-        if (info > 0)
+        if (permissionAsked > 0)
         {
             PostTwitter();
         }
@@ -117,9 +117,9 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
 
     public void PermissionCheckTwitter2()
     {
-        int info = PlayerPrefs.GetInt("ES2ID_pData_Permission_CheckKey4");
+        int permissionAsked = PlayerPrefs.GetInt("ES2ID_pData_Permission_CheckKey4");
 
-        if (info > 0)
+        if (permissionAsked > 0)
         {
             PostTwitter2();
         }
@@ -168,7 +168,7 @@ public class BasePermissionChecker : Singleton<BasePermissionChecker>
 
         // Share indices 20 and up (pDress_0_0 onward in SNSShareList) post a fresh screenshot.
         // Lower indices post whatever texture is already stored in snsShareInfo.tex.
-        if((int)UIManager.snsShareInfo.idx >= 20)
+        if((int)UIManager.snsShareInfo.idx >= (int)Enums.SNSShareList.pDress_0_0)
         {
             Debug.Log("=========== true : PostTwitter");
             // Overwrites the shared tex, so a later post below index 20 reuses this screenshot
