@@ -87,10 +87,9 @@ public class AdpopcornHandler : MonoBehaviour
 	/// </summary>
 	private void mOnGetRewardInfo(string campaignkey, string campaignname, string quantity, string cv, string rewardkey)
 	{
-		string quantityString = quantity;
 		// int.Parse throws on a non-numeric or out-of-range quantity, before the duplicate check
 		// runs.
-		int quantityInt = int.Parse(quantityString);
+		int quantityInt = int.Parse(quantity);
 		
 		if (rewardkey.Equals(oldRewardKey))
 		{
