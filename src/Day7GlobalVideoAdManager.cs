@@ -100,8 +100,8 @@ public class Day7GlobalVideoAdManager : Singleton<Day7GlobalVideoAdManager>
     /// </summary>
     IEnumerator CheckVideoAd()
     {
-        float _time = Time.time;
-        float _intervalTime = 5f;
+        float startTime = Time.time;
+        float timeout = 5f;
         while (true)
         {
             if (mRewardBasedVideo.IsLoaded())
@@ -111,7 +111,7 @@ public class Day7GlobalVideoAdManager : Singleton<Day7GlobalVideoAdManager>
             }
             else
             {
-                if (Time.time >= (_time + _intervalTime))
+                if (Time.time >= (startTime + timeout))
                 {
                     LoadRewardBasedVideo();
                     yield break;
