@@ -65,10 +65,10 @@ public class CloudDataManager : Singleton<CloudDataManager>
 
         foreach (string line in data.Split('\n'))
         {
-            int i = line.IndexOf(':');
-            if (i > 0 && Keys().Contains(line.Substring(0, i)))
+            int colon = line.IndexOf(':');
+            if (colon > 0 && Keys().Contains(line.Substring(0, colon)))
             {
-                ES2.SaveRaw(Convert.FromBase64String(line.Substring(i + 1)), line.Substring(0, i));
+                ES2.SaveRaw(Convert.FromBase64String(line.Substring(colon + 1)), line.Substring(0, colon));
             }
         }
 
