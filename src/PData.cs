@@ -390,7 +390,7 @@ public partial class PData : PDataBase {
     }
 
     public static void InitData4Tutorial() {
-        if (!PDataBase.isClearTutorial[0]) {
+        if (!PDataBase.isClearTutorial[(int)Tutorial.main]) {
             cat._catPawLv[4] = "0";
             boosterLv[1] = "0";
             potion[0].Lv = 0;

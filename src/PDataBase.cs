@@ -575,9 +575,9 @@ public class PDataBase
 
     public static void ClearTutorial(int idx)
     {
-        // Index 0 is always set whenever any tutorial is cleared, and saved with the rest.
+        // The main tutorial is always set whenever any tutorial is cleared, and saved with the rest.
         isClearTutorial[idx] = true;
-        isClearTutorial[0] = true;
+        isClearTutorial[(int)Tutorial.main] = true;
         ES2.Save(isClearTutorial, DataKey.ES2ID_pDataBase_isClearTutorial);
 
         CloudDataManager.Instance.TryCloudSave();

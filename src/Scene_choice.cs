@@ -75,7 +75,7 @@ public partial class Scene_choice : MonoBehaviour
 
     void InitUI()
     {
-        if (!PDataBase.isClearTutorial[0]) NGUITools.AddChild(gameObject, Resources.Load<GameObject>("prefab/Panel_Tutorial")).layer = 15;
+        if (!PDataBase.isClearTutorial[(int)Enums.Tutorial.main]) NGUITools.AddChild(gameObject, Resources.Load<GameObject>("prefab/Panel_Tutorial")).layer = 15;
         UIManager.SetActiveOfferwallBtn();
     }
     #endregion

@@ -84,7 +84,7 @@ public class Scene_lobby : MonoBehaviour
 		if(!PDataBase.buyPkg.Contains(false))
 			GameObject.Find("puPkgAll").SetActive(false);
 
-		if(!PDataBase.isClearTutorial[0])
+		if(!PDataBase.isClearTutorial[(int)Tutorial.main])
 			NGUITools.AddChild(gameObject, Resources.Load<GameObject>("prefab/Panel_Tutorial"));
 
 		UIManager.SetActiveOfferwallBtn();
@@ -193,7 +193,7 @@ public class Scene_lobby : MonoBehaviour
 		{
 			Transform tr = tab1_lblPrice[idx].transform.parent;
 			tr.gameObject.SetActive(false);
-			if (PData.boy[idx].dressState == 2)
+			if (PData.boy[idx].dressState == (int)ItemState.wearing)
 			{
 				tr.parent.name = "offBoy";
 				SetBtn(tr.parent.gameObject, true);

@@ -606,13 +606,13 @@ public class Scene_story : DialogManager {
 
 	void CheckDateFavor () {
 		if (PDataBase.storyState[(int)chrIdx, typeIdx] != (int)Enums.StoryState.read) {
-			// The date reward is added only on a first read. The item bonus (constantsTable[15])
+			// The date reward is added only on a first read. The item bonus (fpDateNormalbuyItem)
 			// is granted once per date through getDateItemFp, including on a replay.
 			favor += XMLTableManager.constantsTable[(int)Enums.ConstantsTableType.fpDateNormal].Value;
 			if (dateChoiceIdx == 0) {
 				if (PDataBase.isSNSShare[(typeIdx == 3 ? 0 : 1) + (int)chrIdx * 2, 0, 0]
 				   && !PData.boy[(int)chrIdx].getDateItemFp[typeIdx == 3 ? 0 : 1]) {
-					favor += XMLTableManager.constantsTable[15].Value;
+					favor += XMLTableManager.constantsTable[(int)Enums.ConstantsTableType.fpDateNormalbuyItem].Value;
 					// With the item bonus, SetDateItemFp receives the whole favor, both base and
 					// bonus, in place of AddFavor.
 					PData.boy[(int)chrIdx].SetDateItemFp((typeIdx == 3 ? 0 : 1), favor);
@@ -627,7 +627,7 @@ public class Scene_story : DialogManager {
 		} else {
 			if (dateChoiceIdx == 0 && PDataBase.isSNSShare[(typeIdx == 3 ? 0 : 1) + (int)chrIdx * 2, 0, 0]
 			   && !PData.boy[(int)chrIdx].getDateItemFp[typeIdx == 3 ? 0 : 1]) {
-				favor += XMLTableManager.constantsTable[15].Value;
+				favor += XMLTableManager.constantsTable[(int)Enums.ConstantsTableType.fpDateNormalbuyItem].Value;
 				PData.boy[(int)chrIdx].SetDateItemFp((typeIdx == 3 ? 0 : 1), favor);
 				OpenFavorPu();
 			} else {

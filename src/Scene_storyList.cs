@@ -108,7 +108,7 @@ public class Scene_storyList : MonoBehaviour
         }
 
         // 튜토리얼
-        if (PDataBase.isClearTutorial[0] == false)
+        if (PDataBase.isClearTutorial[(int)Enums.Tutorial.main] == false)
         {
             NGUITools.AddChild(gameObject, Resources.Load<GameObject>("prefab/Panel_Tutorial"));
         }
@@ -489,7 +489,7 @@ public class Scene_storyList : MonoBehaviour
         }
         else if (gui.name == "ingame")
         {
-            if(PDataBase.isClearTutorial[0] == false)
+            if(PDataBase.isClearTutorial[(int)Enums.Tutorial.main] == false)
             {
                 FindObjectOfType<UI_Tutorial>().EndTutorialDel(null);
             }
