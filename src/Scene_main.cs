@@ -25,7 +25,7 @@ public class Scene_main : MonoBehaviour {
     /// Static so the chosen start type outlives this scene and can be read after the asset bundle
     /// download or the name popup.
     /// </summary>
-    public static Enums.StartType idx;
+    public static Enums.StartType startType;
     public GameObject go;
     public UISlider[] sliderOption;
 
@@ -230,7 +230,7 @@ public class Scene_main : MonoBehaviour {
         // for confirmation before downloading, and a cached one proceeds directly.
         if (gui.name == "ingame")
         {
-            idx = Enums.StartType.렌탈샵방문;
+            startType = Enums.StartType.렌탈샵방문;
             if (!PDataBase.IsClearProlog)
             {
                 UIManager.OpenPu("prefab/Panel_puName", null, 1, null);
@@ -250,7 +250,7 @@ public class Scene_main : MonoBehaviour {
         }
         else if (gui.name == "lobby")
         {
-            idx = Enums.StartType.스토리진행;
+            startType = Enums.StartType.스토리진행;
             if (!PDataBase.IsClearProlog)
             {
                 UIManager.OpenPu("prefab/Panel_puName", null, 1, null);
@@ -270,7 +270,7 @@ public class Scene_main : MonoBehaviour {
         }        
         else if (gui.name == "album")
         {
-            idx = Enums.StartType.앨범;
+            startType = Enums.StartType.앨범;
             if (!PDataBase.IsClearProlog)
             {
                 UIManager.OpenPu("prefab/Panel_puName", null, 1, null);

@@ -548,7 +548,7 @@ public class UIManager : UIManagerBase<UIManager>
             LoadLevel(BCSceneManager.ACTION.ACTION_INSERT, Scene.ingame, Scene.main);
             return;
         }
-        switch (Scene_main.idx)
+        switch (Scene_main.startType)
         {
             case Enums.StartType.렌탈샵방문:
                 LoadLevel(BCSceneManager.ACTION.ACTION_INSERT, Scene.ingame, Scene.main);

@@ -108,7 +108,7 @@ public class DownloadTests : World
         AtMain();
         PDataBase.IsClearProlog = prolog;
         if (tutorial) PDataBase.ClearTutorial(0);
-        Scene_main.idx = start;
+        Scene_main.startType = start;
         UIManager.LoadLevel(BCSceneManager.ACTION.ACTION_PUSH, UIManager.Scene.download);
         UIManager.onABDownloadComplete(true);
 
@@ -134,7 +134,7 @@ public class DownloadTests : World
         AtMain();
         var scenes = new List<string>();
         BCSceneManager.Instance.SceneChageStart += scenes.Add;
-        Scene_main.idx = Enums.StartType.스토리진행;
+        Scene_main.startType = Enums.StartType.스토리진행;
         UIManager.DownloadAssetBundle();
         Assert.Equal("main", Top());
         Simulation.Run(2f);
